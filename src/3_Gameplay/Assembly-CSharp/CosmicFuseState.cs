@@ -1,0 +1,7 @@
+public enum CosmicFuseState {
+	Inactive = -1,
+	Idle,
+	Carry,
+	Toss,
+	Explode
+}

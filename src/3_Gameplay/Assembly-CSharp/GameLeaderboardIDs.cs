@@ -1,0 +1,5 @@
+public enum GameLeaderboardIDs {
+	TotalPoints,
+	TotalDistance,
+	Count
+}

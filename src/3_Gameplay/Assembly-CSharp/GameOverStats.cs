@@ -1,0 +1,6 @@
+public enum GameOverStats {
+	Points,
+	Distance,
+	CyclesComplete,
+	Count
+}

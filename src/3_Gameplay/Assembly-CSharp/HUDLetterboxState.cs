@@ -1,0 +1,4 @@
+public enum HUDLetterboxState {
+	Off,
+	On
+}

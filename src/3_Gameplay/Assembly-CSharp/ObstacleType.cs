@@ -1,0 +1,10 @@
+public enum ObstacleType {
+	Not_Obstacle,
+	Mine,
+	Enemy,
+	BossArm,
+	BossLaser,
+	CaveBlocker,
+	CityBlocker,
+	Projectile
+}

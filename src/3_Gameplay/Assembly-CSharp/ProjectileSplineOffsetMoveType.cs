@@ -1,0 +1,4 @@
+public enum ProjectileSplineOffsetMoveType {
+	Default,
+	Curve
+}

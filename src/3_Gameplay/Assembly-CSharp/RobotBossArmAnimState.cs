@@ -1,0 +1,8 @@
+public enum RobotBossArmAnimState {
+	Idle,
+	IdleSpecial,
+	Punch,
+	Swing,
+	Death,
+	Count
+}

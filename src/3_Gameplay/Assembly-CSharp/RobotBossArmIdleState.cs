@@ -1,0 +1,6 @@
+public enum RobotBossArmIdleState {
+	Normal,
+	Down,
+	Out,
+	Count
+}

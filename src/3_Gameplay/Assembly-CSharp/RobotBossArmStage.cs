@@ -1,0 +1,6 @@
+public enum RobotBossArmStage {
+	Idle,
+	SnapYoFingers,
+	Active,
+	Count
+}

@@ -1,0 +1,6 @@
+public enum RobotBossDeathStage {
+	Idle,
+	Fall,
+	Explode,
+	Count
+}

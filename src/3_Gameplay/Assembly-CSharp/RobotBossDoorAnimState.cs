@@ -1,0 +1,5 @@
+public enum RobotBossDoorAnimState {
+	Close,
+	Open,
+	Count
+}

@@ -1,0 +1,5 @@
+public enum RobotBossDoorStage {
+	Idle,
+	Active,
+	Count
+}

@@ -1,0 +1,10 @@
+public enum RobotBossEyeStage {
+	Idle,
+	Prepare,
+	Slit,
+	Aim,
+	PreSweep,
+	Sweep,
+	Fire,
+	Count
+}

@@ -1,0 +1,5 @@
+public enum RobotBossIntroStage {
+	Idle,
+	Active,
+	Count
+}

@@ -1,0 +1,5 @@
+public enum RobotBossJetStage {
+	Idle,
+	Active,
+	Count
+}

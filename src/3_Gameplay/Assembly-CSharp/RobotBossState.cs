@@ -1,0 +1,8 @@
+public enum RobotBossState {
+	None,
+	Intro,
+	Arm,
+	Door,
+	Death,
+	Count
+}

@@ -1,0 +1,10 @@
+public enum SUIT_ABILITY {
+	NO_ABILITY = 1,
+	LESS_CONTINUE = 2,
+	HEALTH = 4,
+	WEAPON = 8,
+	SPEED = 16,
+	MULTIPLIER = 32,
+	AGILITY = 64,
+	ARMOR = 128
+}

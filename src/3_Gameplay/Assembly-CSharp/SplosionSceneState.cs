@@ -1,0 +1,6 @@
+public enum SplosionSceneState {
+	Inactive,
+	Idle,
+	Heat,
+	Splode
+}

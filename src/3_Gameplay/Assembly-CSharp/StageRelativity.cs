@@ -1,0 +1,5 @@
+public enum StageRelativity {
+	Beginning,
+	Middle,
+	End
+}

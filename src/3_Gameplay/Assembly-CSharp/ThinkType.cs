@@ -1,0 +1,6 @@
+public enum ThinkType {
+	Update,
+	LateUpdate,
+	FixedUpdate,
+	OnGUI
+}

@@ -1,0 +1,7 @@
+public enum WeaponType {
+	Base = -1,
+	Gatling,
+	FlameThrower,
+	Laser,
+	Missile
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class EnableOnEnable : MonoBehaviour {
+	
+	public Transform target;
+	public bool delay;
+	public Vector2 delayRange = Vector2.zero;
+	
+	void OnEnable()
+	{
+		if(!delay)
+		{
+			Trigger();
+		}
+		else
+		{
+			Invoke("Trigger", Random.Range(delayRange.x, delayRange.y));
+		}
+	}
+	
+	void Trigger()
+	{
+		if(null != target)
+		{
+			target.gameObject.ActivateRecursively();
+		}
+	}
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class InteractiveViperRoom : InteractivePanel_BaseShareButton {
+	public GameObject backButton;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Attachment : MonoBehaviour {
+	public GameObject attachObject;
+	public AttachmentType attachType;
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class Event_ThrustersOn : StageEvent
+{
+	public override void TriggerEvent( int alt )
+	{
+		base.TriggerEvent( alt );
+
+        Railrider rr = Railrider.Instance;
+        if( null != rr && null != rr.charComp )
+        {
+            rr.charComp.CreateThrusterParticles(1);
+		}
+	}
+}

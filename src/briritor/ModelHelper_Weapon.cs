@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+public class ModelHelper_Weapon : ModelHelper
+{
+	public Transform effectTranny;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class StopAudioSourceOnDisable : MonoBehaviour {
+	
+	void OnDisable () {
+		if (null !=  audio)
+			audio.Stop ();
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class Event_DisableObjects : StageEvent
+{
+	public Transform[] targets;
+
+	public override void TriggerEvent(int alt)
+	{
+		base.TriggerEvent(alt);
+
+		foreach(var t in targets)
+			if(null != t)
+				t.gameObject.DeactivateRecursively();
+	}
+}
