@@ -14,5 +14,6 @@ public enum GameCenterScoresType {
 	OverallDistance_Today,
 	OverallDistance_Week,
 	OverallDistance_AllTime,
-	MAX
+	MAX,
+	Count = MAX
 }

@@ -1,4 +1,5 @@
 public enum ObstacleType {
+	Invalid = -1,
 	Not_Obstacle,
 	Mine,
 	Enemy,

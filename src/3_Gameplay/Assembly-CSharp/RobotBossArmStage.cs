@@ -1,5 +1,6 @@
 public enum RobotBossArmStage {
 	Idle,
+	None = Idle,
 	SnapYoFingers,
 	Active,
 	Count

@@ -1,5 +1,6 @@
 public enum RobotBossDeathStage {
 	Idle,
+	None = Idle,
 	Fall,
 	Explode,
 	Count

@@ -1,5 +1,6 @@
 public enum RobotBossDoorStage {
 	Idle,
+	None = Idle,
 	Active,
 	Count
 }

@@ -1,5 +1,6 @@
 public enum RobotBossEyeStage {
 	Idle,
+	None = Idle,
 	Prepare,
 	Slit,
 	Aim,

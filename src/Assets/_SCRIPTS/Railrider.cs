@@ -2773,7 +2773,7 @@ public class Railrider : MonoBehaviour
 	}
 
 	#region Monetization Calls
-	public void AddCoins(int amount, string type, bool ignoreDoubler, bool ignoreRecovery, bool justAddAmount)
+	public void AddCoins(int amount, string type, bool ignoreDoubler, bool ignoreRecovery, bool justAddAmount = true)
 	{
 		if (0 == amount)
 			return;
@@ -2933,7 +2933,7 @@ public class Railrider : MonoBehaviour
 		StartCoroutine(LogEventCurrencyRemove("Remove Armor Shards", amount, type));
 	}
 	
-	public void AddPowerOrbs(int amount, string type, bool ignoreDoubler, bool ignoreRecovery, bool justAddAmount)
+	public void AddPowerOrbs(int amount, string type, bool ignoreDoubler, bool ignoreRecovery, bool justAddAmount = true)
 	{
 		if (0 == amount)
 			return;

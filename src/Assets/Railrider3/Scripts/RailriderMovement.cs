@@ -122,7 +122,7 @@ public class RailriderMovement : RailriderBase
 
         Railrider rider = Railrider.Instance;
 
-        if (rider.modComp.suitAttribute != (uint) ModifierComponent.TAlternateSuitAttributes.ALT_COSTUME_SIX)
+        if (rider.modComp.suitAttribute != (uint) SUIT_ABILITY.AGILITY)
         {
             baseSpeed = initialBaseSpeed;
             maxSpeed = initialMaxSpeed;

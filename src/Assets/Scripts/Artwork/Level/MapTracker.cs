@@ -36,6 +36,7 @@ public class MapTracker
 	public enum Area
 	{
 		CLOUDS,
+		FOREST = CLOUDS,
 		CITY,
 		CAVE,
 		CORE

@@ -1,0 +1,9 @@
+public enum AbilityType {
+	Invalid = -1,
+	Health,
+	Armor,
+	Gaia,
+	Colossus,
+	Shoot,
+	Punch
+}

@@ -1,0 +1,4 @@
+public enum AlertScreenType {
+	Invalid = -1,
+	ConnectWithFacebook
+}

@@ -1,0 +1,5 @@
+public enum AnimationEventTargetType {
+	PlayerModel,
+	InputAnimRef,
+	CameraAnimRef
+}

@@ -1,0 +1,6 @@
+public enum AudioType {
+	Music,
+	VO,
+	Env,
+	Effect
+}

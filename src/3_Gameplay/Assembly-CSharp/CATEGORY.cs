@@ -1,0 +1,6 @@
+public enum CATEGORY {
+	UPGRADES,
+	CHARGES,
+	COSTUMES,
+	PURCHASES
+}

@@ -1,0 +1,6 @@
+public enum CURRENCY_TYPE {
+	COINS,
+	POWER,
+	HEALTH,
+	ARMOR
+}
