@@ -1,3 +1,4 @@
+// COMPILE-ONLY SCAFFOLD (to be replaced by the real classes): signatures from ../shared/gaps/skeleton/OwnTyped.cs
 // Reference only: the signatures that the game's callers need, inferred from the call sites. Not code to copy as it is: every body must do what its callers expect.
 // Throwaway typed placeholders for the game's own missing types (analysis only).
 using System;
@@ -28,37 +29,6 @@ public static partial class MathS {
   public static Vector2 Vector2Lerp(Vector2 a, Vector2 b, float t) => default;
   public static Color ColorLerp(Color a, Color b, double t) => default;
   public static float SmoothStep(float from, float to, float t) => 0;
-}
-public partial class Ability {
-  public AbilityManager manager;
-  public AbilityType type;
-  public int amount, maxAmount;
-  public bool allowRegen;
-  public float regen;
-  public virtual void Think(float dt) {}
-  public virtual AbilityType OnUsed(bool baseOnly) => default;
-  public virtual void StartRegen(float startRegen) {}
-  public virtual void ResetRegen() {}
-  public virtual void CompleteRegen() {}
-}
-public partial class AbilityManager {
-  public AbilityManager(UnlockManager unlockManager) {}
-  public Dictionary<AbilityType, Ability> abilities;
-  public void Think() {}
-  public int QueryAbilityAmount(AbilityType t) => 0;
-  public int QueryAbilityMaxAmount(AbilityType t) => 0;
-  public int QueryAbilityLevel(AbilityType t) => 0;
-  public float QueryShootDistance() => 0;
-}
-public partial class UnlockManager {
-  public UnlockManager() {}
-  public UnlockItem[] unlocks;
-  public Dictionary<UNLOCKS, SUIT_ABILITY> suitAbilities;
-  public bool QueryUnlock(UNLOCKS id) => false;
-  public int GetCurrentUnlockedStage(UNLOCKS id) => 0;
-  public UnlockItem PurchasedUnlock(UNLOCKS id, bool a, bool b) => null;
-  public void UpdateSuitPurchaserType(bool b) {}
-  public float GetDefaultPriceForUnlock(UNLOCKS id) => 0;
 }
 public partial class PrefabManager : MonoBehaviour {
   public Dictionary<GameObject, PrefabPool> prefabPools;
@@ -100,21 +70,6 @@ public partial class Meiriqiandao : MonoBehaviour {
 }
 public partial class notice : MonoBehaviour { public GameObject backbutton, jionbutton; }
 public partial class HeroList : MonoBehaviour { public GameObject backbutton, joinButton; public bool isbool; }
-public partial class InGameShop : MonoBehaviour { public GameObject shopModel; public void SetCharacterModelInGameShop(int materialIndex, bool preview) {} }
-public partial class Weapon : MonoBehaviour {
-  public Dictionary<RailriderObject, Projectile> roTargets;
-  public bool isActive, isAvailable;
-  public float duration, maxDuration, rechargeTime, nextFireTime;
-  public virtual void Initialize(bool b) {}
-  public virtual WeaponType GetWeaponType() => WeaponType.Base;
-  public virtual void SpawnWeapon(Transform parent) {}
-  public virtual void EjectWeapon(Transform t) {}
-  public virtual IEnumerator Fire(RailriderObject target) { yield break; }
-}
-public partial class Weapon_Missile : Weapon {}
-public partial class Weapon_Laser : Weapon {}
-public partial class Weapon_GatlingGun : Weapon {}
-public partial class Weapon_FlameThrower : Weapon {}
 public partial class AverageDeltaTime : MonoBehaviour {
   public static AverageDeltaTime Instance;
   public static float DtOnUpdate, DtOnLateUpdate, DtOnGUI, RealDtOnUpdate;
@@ -131,6 +86,4 @@ public partial class CommanderAudio {
   public string GetDialogueAudio() => null; public string GetDialogueIconName() => null; public string GetDialogueText() => null;
   public void SetDialogueAudio(string s) {} public void SetDialogueIconName(string s) {} public void SetDialogueText(string s) {}
 }
-public partial class CosmicFuse : MonoBehaviour { public double pickupInterp, tossInterp; public CosmicFuseState currentState; public void ChangeStateToCarry() {} }
 public partial class VersionChecker { public VersionChecker(string bundleVersion) {} public void SaveLastVersion() {} public bool IsChristmasPlayer() => false; }
-public partial class MagnetAttract : MonoBehaviour {}
