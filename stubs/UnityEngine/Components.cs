@@ -45,7 +45,7 @@ namespace UnityEngine
 		public Vector2 mainTextureOffset;
 
 		public Material() { }
-		public Material(Material source) { objName = source.objName; props = new Dictionary<string, object>(source.props); }
+		internal Material(Material source) { objName = source.objName; props = new Dictionary<string, object>(source.props); }
 		T Get<T>(string n, T d) => props.TryGetValue(n, out object v) && v is T t ? t : d;
 		public void SetColor(string propertyName, Color color) => props[propertyName] = color;
 		public Color GetColor(string propertyName) => Get(propertyName, new Color(0f, 0f, 0f, 0f));
@@ -65,7 +65,6 @@ namespace UnityEngine
 	public sealed class Texture2D : Texture
 	{
 		internal Texture2D() { }
-		public Texture2D(int width, int height) { w = width; h = height; }
 	}
 
 	public sealed class Camera : Behaviour
@@ -209,15 +208,13 @@ namespace UnityEngine
 	public sealed class AnimationState : TrackedReference
 	{
 		internal AnimationClip clip;
+		internal float time, speed = 1f;
+		internal WrapMode wrapMode;
 		public bool enabled;
 		public float weight;
 		public int layer;
-		public float time;
-		public float speed = 1f;
-		public WrapMode wrapMode;
 		public string name { get; internal set; }
-		public float length => clip ? clip.length : 0f;
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
+		internal float length => clip ? clip.length : 0f;
 
 		internal void Stop()
 		{
@@ -255,7 +252,6 @@ namespace UnityEngine
 		bool playing;
 		public AudioClip clip;
 		public float pitch = 1f;
-		public bool loop;
 		public bool playOnAwake = true;
 
 		public float volume { get { return vol; } set { vol = Mathf.Clamp01(value); } }
@@ -275,15 +271,14 @@ namespace UnityEngine
 			else if (playOnAwake && clip) Play();
 		}
 
-		// Plays in real time (pitch scales it); stops at the clip's end unless looping.
+		// Plays in real time (pitch scales it) and stops at the clip's end.
 		internal override void Tick()
 		{
 			if (!playing) return;
 			if (!clip) { Stop(); return; }
 			at += Host.w.step * Math.Abs(pitch);
 			if (at < clip.length) return;
-			if (loop && clip.length > 0f) at %= clip.length;
-			else Stop();
+			Stop();
 		}
 	}
 

@@ -23,12 +23,12 @@ namespace UnityEngine
 		internal string pending, level = "", guiClick;
 		internal int levelIndex = -1, frames, quiet;
 		internal bool building, quit, inFixed;
-		internal float step, dt, time, real, scale = 1f, fixedStep = 0.02f, fixedAcc, levelStart;
+		internal float step, dt, time, real, scale = 1f, fixedStep = 0.02f, fixedAcc;
 		internal System.Random rng = new System.Random(12345);
 		internal Dictionary<string, object> prefs;
 		internal Vector3 mouse, lastMouse, hostMouse;
 		internal bool held, was, hostHeld;
-		internal HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>(), hostKeys = new HashSet<KeyCode>();
+		internal HashSet<KeyCode> keys = new HashSet<KeyCode>(), hostKeys = new HashSet<KeyCode>();
 	}
 
 	public static class Host
@@ -100,7 +100,7 @@ namespace UnityEngine
 			foreach (Invocation i in w.invokes.ToArray())
 				if (i.at <= w.time && w.invokes.Contains(i))
 				{
-					if (i.rate > 0f) i.at += i.rate; else w.invokes.Remove(i);
+					w.invokes.Remove(i);
 					if (!Call(i.owner, i.name, null, false)) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.name + " couldn't be called.");
 				}
 			foreach (Routine r in w.routines.ToArray()) if (!r.handle.done && r.Ready) r.Step();
@@ -139,7 +139,6 @@ namespace UnityEngine
 				if (!o.destroyed && (object)o.tr.par == null && !o.prefab && !o.Tree().Exists(x => x.keep)) Kill(o);
 			w.level = name;
 			w.levelIndex = w.sceneNames.IndexOf(name);
-			w.levelStart = w.time;
 			w.building = true;
 			Guard(w.scenes[name]);
 			w.building = false;

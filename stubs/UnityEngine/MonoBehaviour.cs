@@ -9,18 +9,16 @@ namespace UnityEngine
 	{
 		public bool useGUILayout = true;
 
-		public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0f);
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => Host.w.invokes.Add(new Invocation { owner = this, name = methodName, at = Time.time + time, rate = repeatRate });
+		public void Invoke(string methodName, float time) => Host.w.invokes.Add(new Invocation { owner = this, name = methodName, at = Time.time + time });
 		public void CancelInvoke() => Host.w.invokes.RemoveAll(i => (object)i.owner == this);
 		public void CancelInvoke(string methodName) => Host.w.invokes.RemoveAll(i => (object)i.owner == this && i.name == methodName);
 		public bool IsInvoking(string methodName) => Host.w.invokes.Exists(i => (object)i.owner == this && i.name == methodName);
 		public Coroutine StartCoroutine(IEnumerator routine) => Begin(routine, null);
-		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
 
-		public Coroutine StartCoroutine(string methodName, object value)
+		public Coroutine StartCoroutine(string methodName)
 		{
-			MethodInfo m = Host.Pick(GetType(), methodName, value, value != null);
-			IEnumerator e = (object)m != null ? Host.Run(this, m, value, value != null) as IEnumerator : null;
+			MethodInfo m = Host.Pick(GetType(), methodName, null, false);
+			IEnumerator e = (object)m != null ? Host.Run(this, m, null, false) as IEnumerator : null;
 			if (e == null) Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 			return Begin(e, methodName);
 		}
@@ -60,15 +58,13 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool done;
-		public bool isDone => done;
-		public float progress => done ? 1f : 0f;
 	}
 
 	sealed class Invocation
 	{
 		internal MonoBehaviour owner;
 		internal string name;
-		internal float at, rate;
+		internal float at;
 	}
 
 	sealed class Routine

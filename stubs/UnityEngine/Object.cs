@@ -71,7 +71,6 @@ namespace UnityEngine
 		public AudioSource audio => go.GetComponent<AudioSource>();
 		public Collider collider => go.collider;
 		public T GetComponent<T>() where T : Component => go.GetComponent<T>();
-		public Component GetComponent(Type type) => go.GetComponent(type);
 		public Component GetComponent(string type) => go.comps.Find(c => c.GetType().Name == type);
 		public T GetComponentInChildren<T>() where T : Component => go.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>() where T : Component => go.GetComponentsInChildren<T>(false);
@@ -125,8 +124,7 @@ namespace UnityEngine
 
 		public Transform transform => tr;
 		public GameObject gameObject => this;
-		public bool activeSelf => self;
-		public bool activeInHierarchy => self && ((object)tr.par == null || tr.par.go.activeInHierarchy);
+		internal bool activeInHierarchy => self && ((object)tr.par == null || tr.par.go.activeInHierarchy);
 		internal bool live => !destroyed && activeInHierarchy && !tr.root.go.prefab;
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public Camera camera => GetComponent<Camera>();

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Text;
 using System.Text.RegularExpressions;
 
 namespace UnityEngine
@@ -14,8 +13,6 @@ namespace UnityEngine
 		public static float deltaTime => Host.w.inFixed ? Host.w.fixedStep : Host.w.dt;
 		public static float smoothDeltaTime => Host.w.dt;
 		public static float timeScale { get { return Host.w.scale; } set { Host.w.scale = value; } }
-		public static float fixedDeltaTime { get { return Host.w.fixedStep; } set { Host.w.fixedStep = value; } }
-		public static float timeSinceLevelLoad => Host.w.time - Host.w.levelStart;
 		public static int frameCount => Host.w.frames;
 		public static float realtimeSinceStartup => Host.w.real;
 	}
@@ -28,7 +25,6 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) => touches[index];
 		public static bool GetKey(KeyCode key) => Host.w.keys.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => Host.w.keys.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => Host.w.keysUp.Contains(key);
 		public static bool GetMouseButton(int button) => button == 0 && Host.w.held;
 		public static bool GetMouseButtonDown(int button) => button == 0 && Host.w.held && !Host.w.was;
 		public static bool GetMouseButtonUp(int button) => button == 0 && !Host.w.held && Host.w.was;
@@ -52,7 +48,6 @@ namespace UnityEngine
 			w.held = w.hostHeld;
 			w.lastMouse = w.mouse;
 			w.mouse = w.hostMouse;
-			w.keysUp = w.keys;
 			w.keys = w.hostKeys;
 			w.hostKeys = new HashSet<KeyCode>();
 		}
@@ -96,8 +91,6 @@ namespace UnityEngine
 	public sealed class Application
 	{
 		public static string loadedLevelName => Host.w.level;
-		public static int loadedLevel => Host.w.levelIndex;
-		public static int levelCount => Host.w.sceneNames.Count;
 		public static bool isLoadingLevel => Host.w.pending != null;
 		public static bool isPlaying => true;
 		public static bool isEditor => false;
@@ -182,7 +175,6 @@ namespace UnityEngine
 	{
 		internal byte[] data;
 		public byte[] bytes => data;
-		public string text => Encoding.UTF8.GetString(data);
 	}
 
 	// Kept in memory and in the file named by RAILRIDER_PREFS (default "railrider.prefs"): one "type<TAB>key<TAB>value" a line, escaped.

@@ -28,11 +28,11 @@ namespace UnityEngine
 			set { lr = (object)par != null ? Quaternion.Inverse(par.rotation) * value : value; }
 		}
 
-		public Vector3 lossyScale => (object)par != null ? Vector3.Scale(par.lossyScale, ls) : ls;
+		internal Vector3 lossyScale => (object)par != null ? Vector3.Scale(par.lossyScale, ls) : ls;
 		public Vector3 right => rotation * Vector3.right;
 		public Vector3 up => rotation * Vector3.up;
 		public Vector3 forward => rotation * Vector3.forward;
-		public Transform root => (object)par != null ? par.root : this;
+		internal Transform root => (object)par != null ? par.root : this;
 		public int childCount => kids.Count;
 		public int GetChildCount() => kids.Count;
 		public Transform GetChild(int index) => kids[index];
