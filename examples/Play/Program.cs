@@ -49,7 +49,7 @@ public static class Program
 					Console.WriteLine("no such object: " + arg);
 					break;
 				}
-				HostCalls.Tap(go);
+				UICamera.Tap(go);
 				Frames(1);
 				break;
 			case "button": Host.ClickGuiButton(arg); Frames(2); break;
@@ -57,7 +57,7 @@ public static class Program
 			case "hold":
 			case "move": finger = new Vector3(Num(xy[0]), Num(xy[1]), 0f); Host.SetMouse(finger, true); Frames(1); break;
 			case "release": Host.SetMouse(finger, false); Frames(1); break;
-			case "alert": HostCalls.AnswerAlert(arg); Frames(1); break;
+			case "alert": EtceteraBinding.AnswerAlert(arg); Frames(1); break;
 			case "background": Host.Pause(true); Frames(1); break;
 			case "foreground": Host.Pause(false); Frames(1); break;
 			case "look": Look(); break;
@@ -109,8 +109,8 @@ public static class Program
 		}
 		foreach (string entry in Host.GuiTexts)
 			Console.WriteLine("gui " + entry);
-		if (HostCalls.OpenAlertText != null)
-			Console.WriteLine("alert: " + HostCalls.OpenAlertText);
+		if (EtceteraBinding.OpenAlertText != null)
+			Console.WriteLine("alert: " + EtceteraBinding.OpenAlertText);
 		Console.WriteLine("--");
 	}
 }

@@ -167,7 +167,7 @@ public static partial class Scenes
 	{
 		Animation a = Get<Animation>(go);
 		foreach (string clip in clips)
-			HostCalls.AddClip(a, clip, 1f);
+			a.AddClip(new AnimationClip { length = 1f }, clip);
 		return a;
 	}
 

@@ -148,15 +148,18 @@ public static partial class Scenes
 	static void Settings(InteractiveSettings s, GameObject camGo)
 	{
 		Transform t = s.transform;
-		HostCalls.Notify(s.musicVolumeSlider = Child<UISlider>("musicVolumeSlider", t), camGo, "OnSliderChangeMusic");
-		HostCalls.Notify(s.sfxVolumeSlider = Child<UISlider>("sfxVolumeSlider", t), camGo, "OnSliderChangeSfx");
-		HostCalls.Notify(s.commanderVolumeSlider = Child<UISlider>("commanderVolumeSlider", t), camGo, "OnSliderChangeCommander");
-		HostCalls.Notify(s.musicMute = Get<UICheckbox>(Button("musicMute", t)), camGo, "OnActivateMusicMute");
-		HostCalls.Notify(s.sfxMute = Get<UICheckbox>(Button("sfxMute", t)), camGo, "OnActivateSFXMute");
-		HostCalls.Notify(s.commanderMute = Get<UICheckbox>(Button("commanderMute", t)), camGo, "OnActivateCommanderMute");
+		Notify(s.musicVolumeSlider = Child<UISlider>("musicVolumeSlider", t), camGo, "OnSliderChangeMusic");
+		Notify(s.sfxVolumeSlider = Child<UISlider>("sfxVolumeSlider", t), camGo, "OnSliderChangeSfx");
+		Notify(s.commanderVolumeSlider = Child<UISlider>("commanderVolumeSlider", t), camGo, "OnSliderChangeCommander");
+		Notify(s.musicMute = Get<UICheckbox>(Button("musicMute", t)), camGo, "OnActivateMusicMute");
+		Notify(s.sfxMute = Get<UICheckbox>(Button("sfxMute", t)), camGo, "OnActivateSFXMute");
+		Notify(s.commanderMute = Get<UICheckbox>(Button("commanderMute", t)), camGo, "OnActivateCommanderMute");
 		s.leftControlButton = Toggle("leftControlButton", t);
 		s.rightControlButton = Toggle("rightControlButton", t);
 	}
+
+	static void Notify(UISlider s, GameObject receiver, string fn) { s.eventReceiver = receiver; s.functionName = fn; }
+	static void Notify(UICheckbox c, GameObject receiver, string fn) { c.eventReceiver = receiver; c.functionName = fn; }
 
 	// A checkbox whose caption shows on/off through LabelToggle.
 	static UICheckbox Toggle(string name, Transform parent)
@@ -166,7 +169,7 @@ public static partial class Scenes
 		lt.activeText = "on";
 		lt.inactiveText = "off";
 		UICheckbox c = Get<UICheckbox>(b);
-		HostCalls.Notify(c, lt.gameObject, "OnActivate");
+		c.eventReceiver = lt.gameObject;
 		return c;
 	}
 
