@@ -1,0 +1,47 @@
+// Runs the game as examples/Play starts it, in its own process with its own prefs file, and types commands into it.
+using System;
+using System.Diagnostics;
+using System.IO;
+
+public class Game : IDisposable
+{
+	public readonly string Prefs = Path.Combine(Path.GetTempPath(), "railrider-" + Guid.NewGuid().ToString("N") + ".prefs");
+
+	// Types the commands (one a line) into a fresh start of the game and returns what it printed.
+	public string Play(string commands, string firstScene = null)
+	{
+		ProcessStartInfo info = new ProcessStartInfo("dotnet", "Play.dll" + (firstScene != null ? " " + firstScene : ""))
+		{
+			WorkingDirectory = AppContext.BaseDirectory,
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+		};
+		info.Environment["RAILRIDER_PREFS"] = Prefs;
+		using Process process = Process.Start(info);
+		process.ErrorDataReceived += (s, e) => { };
+		process.BeginErrorReadLine();
+		process.StandardInput.Write(commands.Replace("; ", "\n") + "\nquit\n");
+		process.StandardInput.Close();
+		string output = process.StandardOutput.ReadToEnd();
+		process.WaitForExit();
+		return output;
+	}
+
+	// A value the game saved, as its prefs file holds it.
+	public string Saved(string key)
+	{
+		foreach (string line in File.ReadAllLines(Prefs))
+		{
+			string[] parts = line.Split('\t');
+			if (parts.Length == 3 && parts[1] == key)
+				return parts[2];
+		}
+		return null;
+	}
+
+	public void Dispose()
+	{
+		File.Delete(Prefs);
+	}
+}
