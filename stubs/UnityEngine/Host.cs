@@ -63,7 +63,7 @@ namespace UnityEngine
 		public static void LoadScene(string name)
 		{
 			Application.LoadLevel(name);
-			if (w.pending != null) Load();
+			if (w.pending != null) Load(false);
 		}
 
 		public static void Pause(bool paused)
@@ -131,7 +131,8 @@ namespace UnityEngine
 			return all;
 		}
 
-		static void Load()
+		// The first scene of a run gets no OnLevelWasLoaded, as in Unity.
+		static void Load(bool announce = true)
 		{
 			string name = w.pending;
 			w.pending = null;
@@ -146,7 +147,7 @@ namespace UnityEngine
 			foreach (GameObject o in w.objects.ToArray()) RefreshOne(o);
 			foreach (AsyncOperation op in w.loads) op.done = true;
 			w.loads.Clear();
-			SendAll("OnLevelWasLoaded", w.levelIndex, true);
+			if (announce) SendAll("OnLevelWasLoaded", w.levelIndex, true);
 		}
 
 		// ---- lifecycle: Awake once when first active, OnEnable/OnDisable on changes, coroutines stop on deactivation
