@@ -80,6 +80,7 @@ public static partial class Scenes
 		ReadyScreen_Background bg = Get<ReadyScreen_Background>(new GameObject("ReadyScreen_Background"));
 		Fill(bg);
 		Ready();
+		Go("RailriderLevelProperties", null, typeof(RailriderLevelProperties)).tag = "RailriderLevelProperties";
 	}
 
 	static T StageEvent<T>(string name, Transform parent, string stage, StageRelativity rel, double offset, double length) where T : StageEvent

@@ -83,6 +83,18 @@ public static class Program
 		return true;
 	}
 
+	// NGUI draws nothing of a disabled panel: the nearest UIPanel above decides.
+	static bool PanelOn(Transform t)
+	{
+		for (; t != null; t = t.parent)
+		{
+			UIPanel p = t.GetComponent<UIPanel>();
+			if (p != null)
+				return p.enabled;
+		}
+		return true;
+	}
+
 	static GameObject FindActive(string name)
 	{
 		Transform byName = null;
@@ -104,11 +116,17 @@ public static class Program
 		Console.WriteLine("level: " + Application.loadedLevelName);
 		foreach (UILabel label in Object.FindObjectsOfType(typeof(UILabel)))
 		{
-			if (label.enabled && Shown(label.transform) && !string.IsNullOrEmpty(label.text))
+			if (label.enabled && Shown(label.transform) && PanelOn(label.transform) && !string.IsNullOrEmpty(label.text))
 				Console.WriteLine(PathOf(label.transform) + ": " + label.text.Replace("\n", "\\n"));
 		}
 		foreach (string entry in Host.GuiTexts)
 			Console.WriteLine("gui " + entry);
+		// the local notifications scheduled since the last cancel
+		for (int i = EtceteraBinding.Calls.LastIndexOf("cancelAllLocalNotifications") + 1; i < EtceteraBinding.Calls.Count; i++)
+		{
+			if (EtceteraBinding.Calls[i].StartsWith("scheduleLocalNotification "))
+				Console.WriteLine("notification: " + EtceteraBinding.Calls[i].Substring(26));
+		}
 		if (EtceteraBinding.OpenAlertText != null)
 			Console.WriteLine("alert: " + EtceteraBinding.OpenAlertText);
 		Console.WriteLine("--");

@@ -24,6 +24,7 @@ public static partial class Scenes
 		Transform ui = uiCam.transform;
 		UIPanel loading = Child<UIPanel>("LoadingScreen", ui);
 		Get<InteractiveLoadingScreen>(loading.gameObject).panel = loading;
+		Label("Label", loading.transform, "Loading");
 		loading.enabled = false;
 
 		GameObject camGo = new GameObject("RailriderCamera");
@@ -54,6 +55,7 @@ public static partial class Scenes
 		hud.hudPrefab = Panel<InteractiveHUD>("HUD", ui, Hud).gameObject;
 		cam.gameoverScreen = hud.gameOverPrefab = Panel<InteractiveGameOver>("GameOverScreen", ui).gameObject;
 		hud.pausePrefab = Panel<InteractivePause>("Pause", ui).gameObject;
+		PauseRewards(hud.pausePrefab.GetComponent<InteractivePause>());
 		hud.missileTutoiralPrefab = Panel<MissilesScreen>("MissileTutorial", ui).gameObject;
 		hud.tapToContinuePrefab = Panel<GameOverTapToContinue>("TapToContinue", ui, t => t.continueTween = Get<TweenColor>(Label("continueTween", t.transform, "continue").gameObject)).gameObject;
 		hud.weaponButtonAnchor = hud.hudPrefab.transform.FindChild("hudRightSide").GetComponent<UIAnchor>();
@@ -156,6 +158,13 @@ public static partial class Scenes
 		Notify(s.commanderMute = Get<UICheckbox>(Button("commanderMute", t)), camGo, "OnActivateCommanderMute");
 		s.leftControlButton = Toggle("leftControlButton", t);
 		s.rightControlButton = Toggle("rightControlButton", t);
+	}
+
+	// Each mission's reward label sits in its own group, which the pause panel hides for an empty mission slot.
+	static void PauseRewards(InteractivePause p)
+	{
+		foreach (UILabel l in new[] { p.missionReward1, p.missionReward2, p.missionReward3 })
+			l.transform.parent = Go(l.name + "Group", p.transform).transform;
 	}
 
 	static void Notify(UISlider s, GameObject receiver, string fn) { s.eventReceiver = receiver; s.functionName = fn; }
@@ -265,6 +274,7 @@ public static partial class Scenes
 		gs.uiRootObj = root;
 		gs.loadingScreenPanel = Child<UIPanel>("LoadingPanel", ui);
 		gs.loadingScreenPanel.enabled = false;
+		Label("Label", gs.loadingScreenPanel.transform, "Loading");
 		gs.startupMusic = Child<AudioSettingsController>("StartupMusic", gs.transform);
 		gs.startupMusic.audioType = AudioType.Music;
 		string[] names = { "Studio", "Title", "Comic1", "Comic2" };
