@@ -80,7 +80,7 @@ public static partial class Scenes
 		Panel<InteractiveOrbReward>("Tutorial_FreeOrbs", ui);
 		Panel<InteractiveCoinReward>("Tutorial_FreeCoins", ui);
 
-		shop.iapStorePrefab = Panel<InteractionIAP>("IAPStore", ui).gameObject;
+		shop.iapStorePrefab = Panel<InteractionIAP>("IAPStore", ui, IAPStore).gameObject;
 		shop.getFreeOrbsPrefab = Panel<InteractiveGetFreeOrbs>("GetFreeOrbs", ui).gameObject;
 		shop.iapStoreItem = Filled<ProductButton>(Prefab("IAPStoreItem", typeof(UIImageButton), typeof(BoxCollider))).gameObject;
 		shop.iapIconsObj = Prefabs("iapIcon", 16, typeof(UISprite));

@@ -66,6 +66,8 @@ namespace UnityEngine
 		internal static Vector2 offset;
 		static Rect clip;
 		static Stack<KeyValuePair<Vector2, Rect>> groups = new Stack<KeyValuePair<Vector2, Rect>>();
+		static World used;
+		static int usedAt;
 		public static Color color = Color.white, backgroundColor = Color.white, contentColor = Color.white;
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 
@@ -93,7 +95,8 @@ namespace UnityEngine
 			if (!string.IsNullOrEmpty(text)) Host.w.drawn.Add(kind + ": " + text);
 		}
 
-		// True when the host clicked a button with this text, or the finger was lifted inside it this frame.
+		// True when the host clicked a button with this text, or the finger was lifted inside it this frame;
+		// as Unity uses the event, one lift clicks only the first button drawn under it.
 		static bool Clicked(Rect r, string text)
 		{
 			if (!string.IsNullOrEmpty(text) && text == Host.w.guiClick)
@@ -102,7 +105,11 @@ namespace UnityEngine
 				return true;
 			}
 			Vector2 m = Mouse();
-			return Input.GetMouseButtonUp(0) && clip.Contains(m) && new Rect(r.x + offset.x, r.y + offset.y, r.width, r.height).Contains(m);
+			if (!Input.GetMouseButtonUp(0) || used == Host.w && usedAt == Host.w.frames || !clip.Contains(m) || !new Rect(r.x + offset.x, r.y + offset.y, r.width, r.height).Contains(m))
+				return false;
+			used = Host.w;
+			usedAt = Host.w.frames;
+			return true;
 		}
 
 		static void Push(Rect r, Vector2 origin)

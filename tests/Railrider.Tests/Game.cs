@@ -6,6 +6,8 @@ using System.IO;
 public class Game : IDisposable
 {
 	public readonly string Prefs = Path.Combine(Path.GetTempPath(), "railrider-" + Guid.NewGuid().ToString("N") + ".prefs");
+	// The billing stand-in answers paid in this game (Host.PayAnswersPaid, only tests ask for it).
+	public bool PayAnswersPaid;
 
 	// Types the commands (one a line) into a fresh start of the game and returns what it printed.
 	public string Play(string commands, string firstScene = null)
@@ -18,6 +20,8 @@ public class Game : IDisposable
 			RedirectStandardError = true,
 		};
 		info.Environment["RAILRIDER_PREFS"] = Prefs;
+		if (PayAnswersPaid)
+			info.Environment["RAILRIDER_TEST_PAY_PAID"] = "1";
 		using Process process = Process.Start(info);
 		process.ErrorDataReceived += (s, e) => { };
 		process.BeginErrorReadLine();
