@@ -149,7 +149,7 @@ public class ShopTests
 	{
 		using Game game = Seeded(TitanPack);
 		game.PayAnswersPaid = true;
-		string screen = game.Play(ToTitanPack + "tap FreeSuitScreen/upgradesButton; wait 1; tap upgradesButton; wait 1; " + SuitsTab + "look");
+		string screen = game.Play(ToTitanPack + "tap FreeSuitScreen/upgradesButton; wait 1; tap iapButton; wait 1; look");
 		Assert.Contains("gui label: 5,000\n", screen);
 		Assert.Contains("gui label: Colossus\n", screen);
 		Assert.Equal("1", game.Saved("Alt_Costume_Seven Stage"));
