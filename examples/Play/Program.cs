@@ -11,8 +11,6 @@ public static class Program
 	public static void Main(string[] args)
 	{
 		Scenes.Register();
-		// Set only by the tests (tests/Railrider.Tests/Game.cs): the billing stand-in then answers paid.
-		Host.PayAnswersPaid = Environment.GetEnvironmentVariable("RAILRIDER_TEST_PAY_PAID") == "1";
 		Host.LoadScene(args.Length > 0 ? args[0] : "load_startup");
 		string line;
 		while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
@@ -35,7 +33,7 @@ public static class Program
 		return float.Parse(s, CultureInfo.InvariantCulture);
 	}
 
-	static bool Run(string line)
+	public static bool Run(string line)
 	{
 		int space = line.IndexOf(' ');
 		string cmd = space < 0 ? line : line.Substring(0, space);

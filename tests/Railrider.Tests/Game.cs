@@ -2,16 +2,19 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using UnityEngine;
 
 public class Game : IDisposable
 {
 	public readonly string Prefs = Path.Combine(Path.GetTempPath(), "railrider-" + Guid.NewGuid().ToString("N") + ".prefs");
-	// The billing stand-in answers paid in this game (Host.PayAnswersPaid, only tests ask for it).
+	// The billing stand-in answers paid in this game: it then runs in the test's own process, where the test sets Host.PayAnswersPaid.
 	public bool PayAnswersPaid;
 
 	// Types the commands (one a line) into a fresh start of the game and returns what it printed.
 	public string Play(string commands, string firstScene = null)
 	{
+		if (PayAnswersPaid)
+			return PlayPaid(commands);
 		ProcessStartInfo info = new ProcessStartInfo("dotnet", "Play.dll" + (firstScene != null ? " " + firstScene : ""))
 		{
 			WorkingDirectory = AppContext.BaseDirectory,
@@ -20,8 +23,6 @@ public class Game : IDisposable
 			RedirectStandardError = true,
 		};
 		info.Environment["RAILRIDER_PREFS"] = Prefs;
-		if (PayAnswersPaid)
-			info.Environment["RAILRIDER_TEST_PAY_PAID"] = "1";
 		using Process process = Process.Start(info);
 		process.ErrorDataReceived += (s, e) => { };
 		process.BeginErrorReadLine();
@@ -30,6 +31,31 @@ public class Game : IDisposable
 		string output = process.StandardOutput.ReadToEnd();
 		process.WaitForExit();
 		return output;
+	}
+
+	string PlayPaid(string commands)
+	{
+		Environment.SetEnvironmentVariable("RAILRIDER_PREFS", Prefs);
+		Host.Reset();
+		Host.PayAnswersPaid = true;
+		Scenes.Register();
+		Host.LoadScene("load_startup");
+		TextWriter console = Console.Out;
+		StringWriter output = new StringWriter();
+		Console.SetOut(output);
+		try
+		{
+			foreach (string line in (commands + "; quit").Replace("; ", "\n").Split('\n'))
+			{
+				if (!Program.Run(line.Trim()))
+					break;
+			}
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return output.ToString();
 	}
 
 	// A value the game saved, as its prefs file holds it.
