@@ -289,6 +289,7 @@ public static partial class Scenes
 			pools.Add(Pool(type, 0, g));
 		}
 		om.objectTypePools = pools.ToArray();
+		om.objectTypePools[0].pools[0].maxCount = 1;	// the credits: one graphic a credit
 		return go;
 	}
 }
