@@ -111,6 +111,8 @@ public static class Program
 			Console.WriteLine("gui " + entry);
 		if (EtceteraBinding.OpenAlertText != null)
 			Console.WriteLine("alert: " + EtceteraBinding.OpenAlertText);
+		foreach (string call in Host.JavaCalls)
+			Console.WriteLine("java " + call);
 		Console.WriteLine("--");
 	}
 }

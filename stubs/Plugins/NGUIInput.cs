@@ -6,6 +6,7 @@ public class UICamera : MonoBehaviour {
 	public static void Tap(GameObject go) {
 		for (Transform t = go.transform; t != null; t = t.parent)
 			if (!t.gameObject.active) return;
+		if (go.collider != null && !go.collider.enabled) return;
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
