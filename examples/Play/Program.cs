@@ -129,6 +129,8 @@ public static class Program
 		}
 		if (EtceteraBinding.OpenAlertText != null)
 			Console.WriteLine("alert: " + EtceteraBinding.OpenAlertText);
+		foreach (string call in Host.JavaCalls)
+			Console.WriteLine("java " + call);
 		Console.WriteLine("--");
 	}
 }
