@@ -127,9 +127,9 @@ public class ShopTests
 		Assert.Equal("3000", game.Saved("coins"));
 	}
 
-	// A returning player (a high score, back to the menu from game over): after the notice and the check-in, the Titan pack.
+	// A returning player (a high score, back to the menu from game over): after the notice and the day's check-in (+500), the Titan pack.
 	const string TitanPack = "i LocalHighScore 5000;i diyicwan 0";
-	const string ToTitanPack = Menu + "tap Notice/backbutton; tap Meiriqiandao/backButton; wait 1; ";
+	const string ToTitanPack = Menu + "tap Notice/backbutton; tap getButton; tap Meiriqiandao/backButton; wait 1; ";
 
 	[Fact]
 	public void TitanPackIsAnsweredUnpaid()
@@ -140,7 +140,7 @@ public class ShopTests
 		Assert.DoesNotContain("MainMenu", screens[0]);
 		Assert.DoesNotContain("FreeSuitScreen", screens[1]);
 		Assert.Contains("MainMenu/PlayButton", screens[1]);
-		Assert.Equal("0", game.Saved("coins"));
+		Assert.Equal("500", game.Saved("coins"));
 		Assert.Equal("0", game.Saved("Alt_Costume_Seven Stage"));
 	}
 
@@ -150,7 +150,7 @@ public class ShopTests
 		using Game game = Seeded(TitanPack);
 		game.PayAnswersPaid = true;
 		string screen = game.Play(ToTitanPack + "tap FreeSuitScreen/upgradesButton; wait 1; tap iapButton; wait 1; look");
-		Assert.Contains("gui label: 5,000\n", screen);
+		Assert.Contains("gui label: 5,500\n", screen);
 		Assert.Contains("gui label: Colossus\n", screen);
 		Assert.Equal("1", game.Saved("Alt_Costume_Seven Stage"));
 	}
