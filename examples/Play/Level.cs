@@ -52,6 +52,7 @@ public static partial class Scenes
 		Transform events = new GameObject("Events").transform;
 		AudioSource music = Child<AudioSettingsController>("LevelMusic", events).audio;
 		Get<AudioSettingsController>(music.gameObject).audioType = AudioType.Music;
+		music.clip = new AudioClip { length = 120f };
 		Event_Audio audio = StageEvent<Event_Audio>("MusicEvent", events, "Clouds", StageRelativity.Beginning, 0, 0);
 		audio.playAudioSource = music;
 		audio.initialAudio = audio.isMusic = true;
@@ -179,6 +180,7 @@ public static partial class Scenes
 		GameObject go = Prefab(name, typeof(SphereCollider));
 		RailriderObject o = Get<RailriderObject>(go);
 		o.objectType = type;
+		o.soundOnHit = Prefabs("soundOnHit" + name, 1);
 		foreach (Type t in comps)
 			Get(go, t);
 		if (setup != null)
