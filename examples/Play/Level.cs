@@ -285,6 +285,7 @@ public static partial class Scenes
 			{
 				GraphicHelper_PlayerInfo c = Get<GraphicHelper_PlayerInfo>(g);
 				c.labels = new[] { Label("label", g.transform, "") };
+				c.text = type == ObjectType.Graphic_PlayerScore ? "Best score {0}" : type == ObjectType.Graphic_PlayerDistance ? "Best distance {0}m" : "#{0} {2} {1}";
 				h = c;
 			}
 			h.type = type;

@@ -131,6 +131,19 @@ public static class Program
 			Console.WriteLine("alert: " + EtceteraBinding.OpenAlertText);
 		foreach (string call in Host.JavaCalls)
 			Console.WriteLine("java " + call);
+		// the activity view (bezel) on screen, the Game Center screens opened, the achievements' progress and the tweets
+		int shown = EtceteraBinding.Calls.FindLastIndex(c => c.StartsWith("activityView "));
+		if (shown > EtceteraBinding.Calls.LastIndexOf("hideActivityView"))
+			Console.WriteLine("activity: " + EtceteraBinding.Calls[shown].Substring(13));
+		foreach (string call in GameCenterBinding.Calls)
+			Console.WriteLine("gamecenter " + call);
+		foreach (var a in GameCenterBinding.Achievements)
+		{
+			if (a.Value > 0)
+				Console.WriteLine("achievement " + a.Key + " " + a.Value.ToString("0.##", CultureInfo.InvariantCulture) + "%");
+		}
+		foreach (string call in TwitterBinding.Calls)
+			Console.WriteLine("twitter " + call);
 		Console.WriteLine("--");
 	}
 }

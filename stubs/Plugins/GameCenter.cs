@@ -1,7 +1,8 @@
-// Stand-in for Prime31 GameCenter (the game's server): authenticates a local player, keeps reported scores and achievements in memory and answers leaderboard and score requests from them, raising GameCenterManager's events a frame later.
+// Stand-in for Prime31 GameCenter (the game's server): authenticates a local player, keeps reported scores (beside the other players' read from RAILRIDER_GAMECENTER) and achievements in memory and answers leaderboard and score requests from them, raising GameCenterManager's events a frame later.
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 
 public static class GameCenterBinding
@@ -10,10 +11,20 @@ public static class GameCenterBinding
 	public static List<string> Leaderboards = new List<string> { "TotalPoints", "TotalDistance" };
 	public static Dictionary<string, float> Achievements = new Dictionary<string, float>();
 	public static List<string> Calls = new List<string>();
-	static List<Entry> scores = new List<Entry>();
+	static List<Entry> scores = OtherPlayers();
 	static bool authenticated;
 
 	class Entry { public string board; public GameCenterScore score; public DateTime date; }
+
+	// the other players' scores on the server: the file named by RAILRIDER_GAMECENTER, a line "leaderboardId<TAB>playerId<TAB>alias<TAB>value" each
+	static List<Entry> OtherPlayers()
+	{
+		string path = Environment.GetEnvironmentVariable("RAILRIDER_GAMECENTER");
+		if (string.IsNullOrEmpty(path) || !File.Exists(path))
+			return new List<Entry>();
+		return File.ReadAllLines(path).Select(l => l.Split('\t')).Where(p => p.Length == 4)
+			.Select(p => new Entry { board = p[0], date = DateTime.Now, score = new GameCenterScore { playerId = p[1], alias = p[2], value = long.Parse(p[3]) } }).ToList();
+	}
 
 	public static bool isGameCenterAvailable() { return true; }
 	public static void authenticateLocalPlayer()
@@ -37,7 +48,7 @@ public static class GameCenterBinding
 	}
 	public static void retrieveScores(bool friendsOnly, GameCenterLeaderboardTimeScope timeScope, int start, int end, string leaderboardId)
 	{
-		// the local player is the only player, so friendsOnly changes nothing
+		// every player on the server counts as a friend, so friendsOnly changes nothing
 		GameCenterManager.ScoresLoaded(Ranked(leaderboardId, timeScope).Where(s => s.rank >= start && s.rank <= end).ToList());
 	}
 	public static void retrieveScoresForPlayerId(string playerId, string leaderboardId)

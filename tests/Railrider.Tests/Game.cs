@@ -9,6 +9,8 @@ public class Game : IDisposable
 	public readonly string Prefs = Path.Combine(Path.GetTempPath(), "railrider-" + Guid.NewGuid().ToString("N") + ".prefs");
 	// The billing stand-in answers paid in this game: it then runs in the test's own process, where the test sets Host.PayAnswersPaid.
 	public bool PayAnswersPaid;
+	// The other players' Game Center scores, a line "leaderboardId<TAB>playerId<TAB>alias<TAB>value" each (the stand-in reads this file at start).
+	public string GameCenterScores => Prefs + ".gamecenter";
 
 	// Types the commands (one a line) into a fresh start of the game and returns what it printed.
 	public string Play(string commands, string firstScene = null)
@@ -23,6 +25,7 @@ public class Game : IDisposable
 			RedirectStandardError = true,
 		};
 		info.Environment["RAILRIDER_PREFS"] = Prefs;
+		info.Environment["RAILRIDER_GAMECENTER"] = GameCenterScores;
 		using Process process = Process.Start(info);
 		process.ErrorDataReceived += (s, e) => { };
 		process.BeginErrorReadLine();
@@ -73,5 +76,6 @@ public class Game : IDisposable
 	public void Dispose()
 	{
 		File.Delete(Prefs);
+		File.Delete(GameCenterScores);
 	}
 }

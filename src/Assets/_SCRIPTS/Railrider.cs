@@ -3055,7 +3055,7 @@ public class Railrider : MonoBehaviour
 			yield break;
 		}
 
-		bool wasInDefaultScene = 0 == string.Compare(Application.loadedLevelName, "default", true);
+		bool wasInDefaultScene = 0 == string.Compare(Application.loadedLevelName, "load_default", true);
 		
 		isLoadingLevel = true;
 
