@@ -9,8 +9,9 @@ using Xunit;
 public class LeaderboardTests
 {
 	const string Ready = "UI Root (Ready)/Camera/ReadyScreen/ScoreUI/";
-	// From the intro through the how-to-play pages and the first death (with its free-orbs tutorial) to the game-over screen.
-	const string FirstRun = "wait 40; tap PlayButton; wait 5; tap goButton; wait 3; tap continueButton; wait 2; tap continueButton; wait 2; tap continueButton; wait 2; tap continueButton; wait 40; tap okButton; wait 2; ";
+	// From the intro through the how-to-play pages into the first run, then to its death (with the free-orbs tutorial).
+	const string Run = "wait 40; tap PlayButton; wait 5; tap goButton; wait 3; tap continueButton; wait 2; tap continueButton; wait 2; tap continueButton; wait 2; tap continueButton; wait 2; ";
+	const string FirstRun = Run + "wait 38; tap okButton; wait 2; ";
 	const string GiveUp = "tap noButton; wait 5; tap TapToContinue/continueButton; wait 3; ";
 	const string NextRun = "tap restartButton; wait 8; tap goButton; wait 40; ";
 
@@ -50,6 +51,16 @@ public class LeaderboardTests
 			Assert.DoesNotContain("FriendScore1", screens[i]);
 		}
 		Assert.Contains("achievement com.railrider.achievement.Crashes 2%", screens[4]);
+	}
+
+	[Fact]
+	public void PauseReportsTheRunSoFarAfterItsDelay()
+	{
+		using Game game = new Game();
+		string[] screens = game.Play(Run + "tap hudPauseButton; wait 4; look; wait 4; look").Split("--\n");
+		Assert.Contains("Pause/resumeButton", screens[0]);
+		Assert.DoesNotContain("achievement ", screens[0]);
+		Assert.Contains("achievement com.railrider.achievement.Free_Fall ", screens[1]);
 	}
 
 	[Fact]
