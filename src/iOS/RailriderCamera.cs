@@ -785,7 +785,7 @@ public class RailriderCamera : RailriderBase {
 	}
 	
 	void OnLevelWasLoaded(int level) {
-		if (string.Compare(Application.loadedLevelName, "default", true) != 0 && string.Compare(Application.loadedLevelName, "menu_scene", true) != 0 && string.Compare(Application.loadedLevelName, "empty", true) != 0 && camera) {
+		if (string.Compare(Application.loadedLevelName, "load_default", true) != 0 && string.Compare(Application.loadedLevelName, "menu_scene", true) != 0 && string.Compare(Application.loadedLevelName, "empty", true) != 0 && camera) {
 			camera.enabled = true;
 		}
 		
