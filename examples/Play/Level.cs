@@ -52,10 +52,18 @@ public static partial class Scenes
 		Transform events = new GameObject("Events").transform;
 		AudioSource music = Child<AudioSettingsController>("LevelMusic", events).audio;
 		Get<AudioSettingsController>(music.gameObject).audioType = AudioType.Music;
-		music.clip = new AudioClip { length = 120f };
+		music.clip = new AudioClip { length = 3600f };
 		Event_Audio audio = StageEvent<Event_Audio>("MusicEvent", events, "Clouds", StageRelativity.Beginning, 0, 0);
 		audio.playAudioSource = music;
 		audio.initialAudio = audio.isMusic = true;
+		Event_Audio wind = StageEvent<Event_Audio>("WindEvent", events, "Clouds", StageRelativity.Beginning, 0, 0);
+		wind.playAudioSource = Track("CloudsWind", events, AudioType.Env);
+		wind.initialAudio = wind.isEnv = true;
+		Event_Audio caveMusic = StageEvent<Event_Audio>("CaveMusicEvent", events, "Cave", StageRelativity.Beginning, 0, 0);
+		caveMusic.stopAudioSource = music;
+		caveMusic.playAudioSource = Track("CaveMusic", events, AudioType.Music);
+		caveMusic.isMusic = true;
+		StageEvent<Event_StepMaxMultiplier>("StepMaxMultiplier", events, "Clouds", StageRelativity.Beginning, 100, 0);
 		Event_DifficultyChange city = StageEvent<Event_DifficultyChange>("CityDifficulty", events, "City", StageRelativity.Beginning, 0, 0);
 		city.changeBaseSpeed = 2f;
 		city.changeMaxSpeed = 5f;
@@ -91,6 +99,15 @@ public static partial class Scenes
 		e.relativeOffset = offset;
 		e.length = length;
 		return e;
+	}
+
+	// A stage track: an AudioSource with a clip long enough for any run, and its AudioSettingsController.
+	static AudioSource Track(string name, Transform parent, AudioType type)
+	{
+		AudioSettingsController a = Child<AudioSettingsController>(name, parent);
+		a.audioType = type;
+		a.audio.clip = new AudioClip { length = 3600f };
+		return a.audio;
 	}
 
 	// The ready screen under its own NGUI root; the buttons the code never registers send their handlers by name.

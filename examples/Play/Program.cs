@@ -109,6 +109,11 @@ public static class Program
 		}
 		foreach (string entry in Host.GuiTexts)
 			Console.WriteLine("gui " + entry);
+		foreach (AudioSettingsController a in new[] { AudioSettingsController.activeMusicController, AudioSettingsController.activeEnvController })
+		{
+			if (a && a.audio.isPlaying)
+				Console.WriteLine((a.audioType == AudioType.Music ? "music " : "ambience ") + a.name + " volume " + a.audio.volume.ToString("0.00", CultureInfo.InvariantCulture));
+		}
 		if (EtceteraBinding.OpenAlertText != null)
 			Console.WriteLine("alert: " + EtceteraBinding.OpenAlertText);
 		Console.WriteLine("--");

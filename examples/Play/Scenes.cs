@@ -129,11 +129,17 @@ public static partial class Scenes
 		return a;
 	}
 
-	// Sound prefabs carry an AudioSource with its AudioSettingsController.
+	// Sound prefabs carry an AudioSource with its AudioSettingsController; a one-second clip plays on spawn, then the instance goes back to its pool.
 	static GameObject Sound(GameObject go)
 	{
 		if (Regex.IsMatch(go.name, "(?i)^sound|^radio|VO$"))
-			Get<AudioSettingsController>(go).audioType = go.name.EndsWith("VO") ? AudioType.VO : AudioType.Effect;
+		{
+			AudioSettingsController a = Get<AudioSettingsController>(go);
+			a.audioType = go.name.EndsWith("VO") ? AudioType.VO : AudioType.Effect;
+			a.playOnAwake = true;
+			a.audio.clip = new AudioClip { length = 1f };
+			Get<DisableOnAudioSourceNotPlaying>(go);
+		}
 		return go;
 	}
 

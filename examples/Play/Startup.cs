@@ -207,6 +207,7 @@ public static partial class Scenes
 		h.hudColossusEmpty = Many("hudColossusEmpty", colossus.transform, 8, typeof(UISprite));
 		h.hudColossusFill = Many("hudColossusFill", colossus.transform, 8, typeof(UISprite));
 		h.hudRecoveryBarLeft = Go("hudRecoveryBarLeft", t, typeof(UISlider));
+		h.hudRecoveryBarLeft.GetComponent<UISlider>().sliderValue = 0f;
 		GameObject thumb = Go("BonusThumb", h.hudRecoveryBarLeft.transform, typeof(BonusThumb));
 		Child<UISprite>("Sprite", thumb.transform);
 		Label("Label", thumb.transform, "");
