@@ -85,6 +85,8 @@ public static partial class Scenes
 		ss.phoenixOrbReduction = Prefab("phoenixOrbReduction", typeof(TweenPosition));
 		Label("Label", ss.phoenixOrbReduction.transform, "");
 		Fill(ss, 1);
+		ss.audioEnvController.audioType = AudioType.Env;
+		ss.audioEnvController.audio.clip = ss.audioMusicController.audio.clip = new AudioClip { length = 3600f };
 
 		ReadyScreen_Background bg = Get<ReadyScreen_Background>(new GameObject("ReadyScreen_Background"));
 		Fill(bg);

@@ -161,6 +161,13 @@ public class RunTests
 		Assert.Contains("music LevelMusic", screen);
 		Assert.Contains("ambience CloudsWind", screen);
 
+		// A new player dies at the first hit; the death scene has its own music until the run goes on.
+		using Game dying = new Game();
+		screen = dying.Play(Start + "; wait 20; release; look; tap okButton; wait 3; tap ContinueScreen/continueButton; wait 1; look");
+		string[] looks = screen.Split("--");
+		Assert.Contains("music audioMusicController", looks[0]);
+		Assert.Contains("music LevelMusic", looks[1]);
+
 		using Game muted = new Game();
 		Seed(muted, "i\tmusicMute\t1");
 		screen = muted.Play(Start + "; wait 1; look");
