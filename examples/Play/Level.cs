@@ -53,10 +53,10 @@ public static partial class Scenes
 		AudioSource music = Child<AudioSettingsController>("LevelMusic", events).audio;
 		Get<AudioSettingsController>(music.gameObject).audioType = AudioType.Music;
 		music.clip = new AudioClip { length = 3600f };
-		Event_Audio audio = StageEvent<Event_Audio>("MusicEvent", events, "Clouds", StageRelativity.Beginning, 0, 0);
+		Event_Audio audio = StageEvent<Event_Audio>("MusicEvent", events, "Clouds", StageRelativity.Beginning, 1, 0);
 		audio.playAudioSource = music;
 		audio.initialAudio = audio.isMusic = true;
-		Event_Audio wind = StageEvent<Event_Audio>("WindEvent", events, "Clouds", StageRelativity.Beginning, 0, 0);
+		Event_Audio wind = StageEvent<Event_Audio>("WindEvent", events, "Clouds", StageRelativity.Beginning, 1, 0);
 		wind.playAudioSource = Track("CloudsWind", events, AudioType.Env);
 		wind.initialAudio = wind.isEnv = true;
 		Event_Audio caveMusic = StageEvent<Event_Audio>("CaveMusicEvent", events, "Cave", StageRelativity.Beginning, 0, 0);

@@ -154,24 +154,28 @@ public class RunTests
 	}
 
 	[Fact]
-	public void StageMusicAndAmbiencePlayAndMusicFollowsItsMute()
+	public void StageMusicAndAmbienceFollowTheVolumeSettings()
 	{
 		using Game game = new Game();
-		string screen = game.Play(Start + "; wait 1; look");
-		Assert.Contains("music LevelMusic", screen);
-		Assert.Contains("ambience CloudsWind", screen);
-
-		// A new player dies at the first hit; the death scene has its own music until the run goes on.
-		using Game dying = new Game();
-		screen = dying.Play(Start + "; wait 20; release; look; tap okButton; wait 3; tap ContinueScreen/continueButton; wait 1; look");
-		string[] looks = screen.Split("--");
-		Assert.Contains("music audioMusicController", looks[0]);
-		Assert.Contains("music LevelMusic", looks[1]);
+		Seed(game, "f\tmusicVolume\t40", "f\tsfxVolume\t50");
+		string screen = game.Play("wait 40; tap PlayButton; wait 5; look");
+		Assert.Contains("music LevelMusic volume 0.40", screen);
+		Assert.Contains("ambience CloudsWind volume 0.50", screen);
 
 		using Game muted = new Game();
 		Seed(muted, "i\tmusicMute\t1");
-		screen = muted.Play(Start + "; wait 1; look");
+		screen = muted.Play("wait 40; tap PlayButton; wait 5; look");
 		Assert.DoesNotContain("music LevelMusic", screen);
-		Assert.Contains("ambience CloudsWind", screen);
+		Assert.Contains("ambience CloudsWind volume 1.00", screen);
+	}
+
+	// A new player dies at the first hit; the death scene has its own music until the run goes on.
+	[Fact]
+	public void TheDeathSceneSwapsTheMusicUntilTheRunGoesOn()
+	{
+		using Game game = new Game();
+		string[] looks = game.Play(Start + "; wait 20; release; look; tap okButton; wait 3; tap ContinueScreen/continueButton; wait 1; look").Split("--");
+		Assert.Contains("music audioMusicController", looks[0]);
+		Assert.Contains("music LevelMusic", looks[1]);
 	}
 }
