@@ -63,6 +63,19 @@ public class RunTests
 		Assert.Equal("4", game.Saved("materialIndex"));
 	}
 
+	// Signed in to the score server (it signs in when the app comes back to the front), a run's score shows on the next ready screen's tabs.
+	[Fact]
+	public void ReadyScreenTabsShowTheLeaderboardsAfterARun()
+	{
+		using Game game = new Game();
+		string screen = game.Play("wait 40; background; foreground" + Start.Substring(7) + "; wait 20; release; tap okButton; wait 3; tap ContinueScreen/noButton; wait 15; tap TapToContinue/continueButton; wait 3; look; tap restartButton; wait 6; tap WeeklyButton; look; tap AllTimeButton; look");
+		string[] looks = screen.Split("--");
+		int score = Number(looks[0], "GameOverScreen/currentScore");
+		Assert.Contains("ScoreUI/RegularScore0/nameLabel: Player", looks[1]);
+		Assert.Equal(score, Number(looks[1], "ScoreUI/RegularScore0/scoreLabel"));
+		Assert.Equal(score, Number(looks[2], "ScoreUI/RegularScore0/scoreLabel"));
+	}
+
 	[Fact]
 	public void ReadyScreenBackReturnsToTheMenu()
 	{
