@@ -127,6 +127,11 @@ public static class Program
 			if (EtceteraBinding.Calls[i].StartsWith("scheduleLocalNotification "))
 				Console.WriteLine("notification: " + EtceteraBinding.Calls[i].Substring(26));
 		}
+		foreach (AudioSettingsController a in new[] { AudioSettingsController.activeMusicController, AudioSettingsController.activeEnvController })
+		{
+			if (a && a.audio.isPlaying)
+				Console.WriteLine((a.audioType == AudioType.Music ? "music " : "ambience ") + a.name + " volume " + a.audio.volume.ToString("0.00", CultureInfo.InvariantCulture));
+		}
 		if (EtceteraBinding.OpenAlertText != null)
 			Console.WriteLine("alert: " + EtceteraBinding.OpenAlertText);
 		foreach (string call in Host.JavaCalls)
