@@ -75,6 +75,7 @@ public static partial class Scenes
 		hud.suitActivationPrefab = Prefab("SuitActivation", typeof(TweenScale));
 		Child<UISprite>("Sprite", hud.suitActivationPrefab.transform);
 		Label("Label", hud.suitActivationPrefab.transform, "");
+		hud.hudMissionIcons = Array.ConvertAll("distance coins orbs close health boost multiplier mission enemy armor emp boss volcano".Split(' '), n => Prefab("mission_" + n, typeof(UISprite)));
 		Fill(hud);
 
 		// The ContinueScreen, Tutorial_FreeOrbs and Tutorial_FreeCoins panels are found by name by the SplosionScene.
@@ -120,11 +121,21 @@ public static partial class Scenes
 		string[] ids = Enum.GetNames(typeof(EDialogueID));
 		dc.commanderVO = new GameObject[ids.Length];
 		for (int i = 0; i < ids.Length; i++)
-			Get<AudioSettingsController>(dc.commanderVO[i] = Prefab(ids[i])).audioType = AudioType.VO;
+			CommanderVO(dc.commanderVO[i] = Prefab(ids[i]));
 		dc.radioOnSounds = Prefabs("radioOnSound", 1);
 		dc.radioOffSounds = Prefabs("radioOffSound", 1);
 
 		Intro();
+	}
+
+	// A VO line: plays when spawned and goes inactive when its clip ends (the dialogue then lets the music and SFX back up).
+	static void CommanderVO(GameObject vo)
+	{
+		AudioSettingsController asc = Get<AudioSettingsController>(vo);
+		asc.audioType = AudioType.VO;
+		asc.playOnAwake = true;
+		asc.audio.clip = new AudioClip { length = 2f };
+		Get<DisableOnAudioSourceNotPlaying>(vo);
 	}
 
 	static ObjectTypeChance Chance(ObjectType type, int chance)

@@ -556,7 +556,7 @@ public class Mission
 		_isAssigned = (FastPlayerPrefs.GetInt(missionType.ToString() + completeValue.ToString() + "Assigned", 0) == 1 ? true: false);
 		if (bPersist)
 		{
-			_currentValue = FastPlayerPrefs.GetInt(missionType.ToString() + completeValue.ToString() + "Value", 0);
+			_currentValue = FastPlayerPrefs.GetFloat(missionType.ToString() + completeValue.ToString() + "Value", 0);
 		}
 		
 		if (isAssigned == true && isComplete == true)
