@@ -1,0 +1,23 @@
+using Xunit;
+
+public class DialogueTests
+{
+	[Fact]
+	public void CommanderLinesPlayInARunAndFDoesNotSilenceThemOnAndroid()
+	{
+		using Game game = MissionsTests.Returning();
+		string[] looks = game.Play("wait 40; tap PlayButton; wait 5; tap goButton; key F; wait 1; look; wait 5; look").Split("--\n");
+		Assert.Contains("HUD/dialoguePanel/hudDialogueBox/hudCommanderText: Wake up, kid! The Earth needs you.", looks[0]);
+		Assert.Contains("hudDialogueBox/hudCommanderText: ", looks[1]);
+		Assert.DoesNotContain("Wake up, kid!", looks[1]);
+		Assert.Equal("1", game.Saved("dialogue_wake_up_kidPlayCount"));
+	}
+
+	[Fact]
+	public void GameOverScreenShowsACommanderLine()
+	{
+		using Game game = MissionsTests.Returning("i shouldShowOrbRewardScreen 0");
+		string screen = game.Play("wait 40; tap PlayButton; wait 5; tap goButton; wait 40; tap noButton; wait 8; tap TapToContinue/continueButton; wait 3; look");
+		Assert.Matches(@"GameOverScreen/commanderDialogueLabel: \S", screen);
+	}
+}
