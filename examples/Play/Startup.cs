@@ -156,6 +156,12 @@ public static partial class Scenes
 		Notify(s.commanderMute = Get<UICheckbox>(Button("commanderMute", t)), camGo, "OnActivateCommanderMute");
 		s.leftControlButton = Toggle("leftControlButton", t);
 		s.rightControlButton = Toggle("rightControlButton", t);
+		s.leftControlButton.radioButtonRoot = s.rightControlButton.radioButtonRoot = t;
+		// The Viper Room button is hidden (no collider, no widgets) until the camera shows it.
+		s.viperRoomButton = Button("viperRoomButton", t);
+		s.viperRoomButton.collider.enabled = false;
+		foreach (UIWidget w in s.viperRoomButton.GetComponentsInChildren<UIWidget>(true))
+			w.enabled = false;
 	}
 
 	static void Notify(UISlider s, GameObject receiver, string fn) { s.eventReceiver = receiver; s.functionName = fn; }

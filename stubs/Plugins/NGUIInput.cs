@@ -2,10 +2,11 @@
 using UnityEngine;
 
 public class UICamera : MonoBehaviour {
-	// The host's click on go, as NGUI's camera does it: OnPress(true), OnPress(false), OnClick; only if go is active in the hierarchy.
+	// The host's click on go, as NGUI's camera does it: OnPress(true), OnPress(false), OnClick; only if go is active in the hierarchy and its collider (if any) is enabled.
 	public static void Tap(GameObject go) {
 		for (Transform t = go.transform; t != null; t = t.parent)
 			if (!t.gameObject.active) return;
+		if (go.collider != null && !go.collider.enabled) return;
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
@@ -40,9 +41,11 @@ public class UIButtonMessage : MonoBehaviour {
 }
 
 // A click toggles isChecked; each change sends functionName with the new state to eventReceiver (its own object when null).
+// Checkboxes sharing a radioButtonRoot are a radio group: checking one unchecks the others; a click on the checked one does nothing.
 public class UICheckbox : MonoBehaviour {
 	public GameObject eventReceiver;
 	public string functionName = "OnActivate";
+	public Transform radioButtonRoot;
 	[SerializeField] bool mChecked = true;
 
 	public bool isChecked {
@@ -50,15 +53,18 @@ public class UICheckbox : MonoBehaviour {
 		set {
 			if (mChecked == value) return;
 			mChecked = value;
+			if (value && radioButtonRoot != null)
+				foreach (UICheckbox c in radioButtonRoot.GetComponentsInChildren<UICheckbox>(true))
+					if (c != this && c.radioButtonRoot == radioButtonRoot) c.isChecked = false;
 			if (!string.IsNullOrEmpty(functionName))
 				(eventReceiver != null ? eventReceiver : gameObject).SendMessage(functionName, value, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
-	void OnClick() { isChecked = !isChecked; }
+	void OnClick() { if (radioButtonRoot == null || !mChecked) isChecked = !isChecked; }
 }
 
-// sliderValue is 0..1; each change sends functionName to eventReceiver.
+// sliderValue is 0..1; each change sends functionName to eventReceiver. A press moves it to the finger: the slider spans the screen's width.
 public class UISlider : MonoBehaviour {
 	public Transform thumb;
 	public GameObject eventReceiver;
@@ -75,6 +81,8 @@ public class UISlider : MonoBehaviour {
 				eventReceiver.SendMessage(functionName, SendMessageOptions.DontRequireReceiver);
 		}
 	}
+
+	void OnPress(bool pressed) { if (pressed) sliderValue = Input.mousePosition.x / Screen.width; }
 
 	public void ForceUpdate() {}
 }
