@@ -169,6 +169,12 @@ public static partial class Scenes
 		Notify(s.commanderMute = Get<UICheckbox>(Button("commanderMute", t)), camGo, "OnActivateCommanderMute");
 		s.leftControlButton = Toggle("leftControlButton", t);
 		s.rightControlButton = Toggle("rightControlButton", t);
+		s.leftControlButton.radioButtonRoot = s.rightControlButton.radioButtonRoot = t;
+		// The Viper Room button is hidden (no collider, no widgets) until the camera shows it.
+		s.viperRoomButton = Button("viperRoomButton", t);
+		s.viperRoomButton.collider.enabled = false;
+		foreach (UIWidget w in s.viperRoomButton.GetComponentsInChildren<UIWidget>(true))
+			w.enabled = false;
 	}
 
 	// Each mission's reward label sits in its own group, which the pause panel hides for an empty mission slot.
