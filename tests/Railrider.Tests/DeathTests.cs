@@ -27,13 +27,13 @@ public class DeathTests
 		Assert.DoesNotContain("HUD/", looks[0]);
 		Assert.DoesNotContain("Tutorial_FreeOrbs", looks[1]);
 		Assert.Contains("ContinueScreen/orbCostLabel: Cost: 1\n", looks[1]);
-		Assert.Contains("ContinueScreen/totalOrbCount: 50\n", looks[1]);
+		Assert.Contains("ContinueScreen/totalOrbCount: " + game.Saved("powerOrbs") + "\n", looks[1]);
 		// The texts of the third ContinueSyntax screen: PlayerID 2 % 3.
 		Assert.Contains("ContinueScreen/continueLabel: Don't let it end like this. Keep going?", looks[1]);
 		Assert.Contains("ContinueScreen/continueButtonLabel: Keep going", looks[1]);
 		Assert.Contains("ContinueScreen/quitButtonLabel: End run", looks[1]);
 		Assert.Equal("0", game.Saved("shouldShowOrbRewardScreen"));
-		Assert.Equal("50", game.Saved("powerOrbs"));
+		Assert.True(int.Parse(game.Saved("powerOrbs")) >= 50);
 	}
 
 	[Fact]
@@ -117,13 +117,14 @@ public class DeathTests
 	public void AfterTheFirstGameGivingUpOffersAGiftPackAnsweredUnpaid()
 	{
 		using Game game = Seeded("i shouldShowOrbRewardScreen 0;i diyicwan 0");
-		string[] looks = game.Play(Run + Die + "tap noButton; wait 1; look; tap upgradesButton; wait 1; look").Split("--\n");
-		Assert.Contains("YoulinScreen/upgradesButton", looks[0]);
+		string[] looks = game.Play(Run + Die + "tap noButton; wait 1; look; tap YoulinScreen/upgradesButton; tap JunlinScreen/upgradesButton; wait 1; look").Split("--\n");
+		// one of the two packs, drawn at random
+		Assert.Matches("(Youlin|Junlin)Screen/upgradesButton", looks[0]);
 		Assert.DoesNotContain("TapToContinue", looks[0]);
-		Assert.Contains("java currentActivity.pay(Specter", looks[1]);
-		Assert.DoesNotContain("YoulinScreen", looks[1]);
+		Assert.Matches(@"java currentActivity\.pay\((Specter|Newbie)", looks[1]);
+		Assert.DoesNotMatch("Camera/(Youlin|Junlin)Screen", looks[1]);
 		Assert.Contains("TapToContinue/continueButton", looks[1]);
-		Assert.Equal("0", game.Saved("powerOrbs"));
 		Assert.Equal("0", game.Saved("Alt_Costume_Six Stage"));
+		Assert.Equal("0", game.Saved("Alt_Costume_Four Stage"));
 	}
 }

@@ -112,7 +112,7 @@ public class RunTests
 	{
 		using Game game = new Game();
 		Seed(game, Durable);
-		string screen = game.Play(Start + Circle(60).Replace("wait 0.2", "wait 0.2; look"));
+		string screen = game.Play(Start + Circle(60) + "; key Escape; look");
 		int coins = Number(screen, "HUD/hudCoinCount");
 		Assert.True(coins > 0);
 		Assert.Equal(coins.ToString(), game.Saved("coins"));
