@@ -148,6 +148,7 @@ public static partial class Scenes
 		if (basePools != null)
 			return basePools;
 		GameObject tight = Obj("ObstacleTight", ObjectType.FloatObstacle, o => o.doesDamage = true);
+		GameObject emp = Obj("EMP", ObjectType.FloatObstacle, o => { o.doesStun = true; o.obstacleType = ObstacleType.Mine; });
 		return basePools = new[] {
 			Pool(ObjectType.Boost, 20, Obj("Boost", ObjectType.Boost, o => { o.increasesMultiplier = true; o.speedBoost = 5f; o.pointValue = 10; })),
 			Pool(ObjectType.Coin, 10, Obj("Coin", ObjectType.Coin, o => { o.coinCount = 1; o.isTheCoinPrefab = true; })),
@@ -158,7 +159,7 @@ public static partial class Scenes
 			Pool(ObjectType.UberCoin, 5, Obj("UberCoin", ObjectType.UberCoin, null)),
 			Pool(ObjectType.Mission, 5, Obj("Mission", ObjectType.Mission, null)),
 			Pool(ObjectType.Weapon, 5, Obj("Weapon", ObjectType.Weapon, null)),
-			Pool(ObjectType.FloatObstacle, 25, Obj("Obstacle", ObjectType.FloatObstacle, o => o.doesDamage = true), tight),
+			Pool(ObjectType.FloatObstacle, 25, Obj("Obstacle", ObjectType.FloatObstacle, o => o.doesDamage = true), tight, emp),
 			Pool(ObjectType.FloatEnemy, 10, EnemyPrefab()) };
 	}
 
@@ -191,7 +192,7 @@ public static partial class Scenes
 
 	static GameObject ProjectilePrefab(string name)
 	{
-		return Obj(name, ObjectType.FloatObstacle, o => { o.doesDamage = true; o.shouldCheckIfBehindPlayer = false; }, typeof(Projectile));
+		return Obj(name, ObjectType.FloatObstacle, o => { o.doesDamage = true; o.shouldCheckIfBehindPlayer = false; o.obstacleType = ObstacleType.Projectile; }, typeof(Projectile));
 	}
 
 	static GameObject EnemyPrefab()
@@ -209,14 +210,20 @@ public static partial class Scenes
 	{
 		if (bossPrefab)
 			return bossPrefab;
-		GameObject go = bossPrefab = Obj("RobotBoss", ObjectType.FloatEnemyBoss, o => o.shootLevel = 1, typeof(Enemy_RobotBoss));
+		// the player flies through the boss: only its parts hit, and only its targets are shot at
+		GameObject go = bossPrefab = Obj("RobotBoss", ObjectType.FloatEnemyBoss, null, typeof(Enemy_RobotBoss));
+		Object.DestroyImmediate(go.collider);
 		Anim(go, "robot_boss_intro", "robot_boss_outro");
 		Enemy_RobotBoss b = go.GetComponent<Enemy_RobotBoss>();
 		b.isBoss = true;
-		b.armAttackPrefab = Obj("BossArmAttack", ObjectType.FloatObstacle, o => { o.doesDamage = true; o.obstacleType = ObstacleType.BossArm; });
+		// a claw rides the boss's hand, off the rail, and strikes again after a hit
+		b.armAttackPrefab = Obj("BossArmAttack", ObjectType.FloatObstacle, o => { o.doesDamage = true; o.obstacleType = ObstacleType.BossArm;
+			o.shouldCheckIfBehindPlayer = o.destroyOnHit = false; o.disableColliderOnHit = true; });
 		b.eyeLaserDamagePrefab = Obj("BossEyeLaserDamage", ObjectType.FloatObstacle, o => { o.doesDamage = true; o.obstacleType = ObstacleType.BossLaser; });
 		b.shootTargetPrefab = Obj("BossShootTarget", ObjectType.FloatObstacle, o => o.shootLevel = 1);
 		b.soundOnDeath = Prefabs("soundOnBossDeath", 1);
+		// dying, it stays at the cosmic fuse the player falls towards, and blows up there
+		b.fuseInterpCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(400f, 400f));
 		GameObject model = Prefab("RobotBossModel");
 		ModelHelper_RobotBoss mh = Get<ModelHelper_RobotBoss>(model);
 		mh.eyeSpawner = Part("eye", model.transform, "rig_ROOT");
@@ -232,6 +239,10 @@ public static partial class Scenes
 		{
 			mh.armSpawners[i] = Part("arm" + i, model.transform, "rig_ROOT/rig_arm01/rig_arm02/rig_arm03/rig_handR", "robot_boss_arm_idle", "robot_boss_arm_idle_down",
 				"robot_boss_arm_idle_out", "robot_boss_arm_idle_special", "robot_boss_arm_punch", "robot_boss_arm_swing", "robot_boss_arm_death");
+			// a claw hits from 2.3 s into its punch and 3.15 s into its swing, up to the clip's end
+			Animation arm = mh.armSpawners[i].prefab.GetComponent<Animation>();
+			arm.GetClip("robot_boss_arm_punch").length = 4f;
+			arm.GetClip("robot_boss_arm_swing").length = 5f;
 			mh.doorSpawners[i] = Part("door" + i, model.transform, "rig_ROOT/rig_doorF01", "robot_boss_door_open", "robot_boss_door_close");
 			Path(mh.doorSpawners[i].prefab.transform, "rig_ROOT/rig_doorF04");
 		}

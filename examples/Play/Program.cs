@@ -54,6 +54,8 @@ public static class Program
 				break;
 			case "button": Host.ClickGuiButton(arg); Frames(2); break;
 			case "key": Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg)); Frames(2); break;
+			case "hold" when xy.Length > 2: finger = new Vector3(Num(xy[0]), Num(xy[1]), 0f); Host.SetMouse(finger, Input.GetMouseButton(0)); Host.SetMouseButton((int)Num(xy[2]), true); Frames(1); break;
+			case "release" when xy.Length > 0: Host.SetMouseButton((int)Num(xy[0]), false); Frames(1); break;
 			case "hold":
 			case "move": finger = new Vector3(Num(xy[0]), Num(xy[1]), 0f); Host.SetMouse(finger, true); Frames(1); break;
 			case "release": Host.SetMouse(finger, false); Frames(1); break;
@@ -114,6 +116,7 @@ public static class Program
 	static void Look()
 	{
 		Console.WriteLine("level: " + Application.loadedLevelName);
+		Scenes.LookCombat();
 		foreach (UILabel label in Object.FindObjectsOfType(typeof(UILabel)))
 		{
 			if (label.enabled && Shown(label.transform) && PanelOn(label.transform) && !string.IsNullOrEmpty(label.text))

@@ -28,6 +28,7 @@ public static partial class Scenes
 		loading.enabled = false;
 
 		GameObject camGo = new GameObject("RailriderCamera");
+		camGo.tag = "MainCamera";
 		Get<Camera>(camGo);
 		RailriderCamera cam = Get<RailriderCamera>(camGo);
 		RailriderHUD hud = Get<RailriderHUD>(camGo);
@@ -69,6 +70,8 @@ public static partial class Scenes
 		center.rightEmpty = Many<UISprite>("rightEmpty", center.transform, 3);
 		center.leftFill = Many<UISprite>("leftFill", center.transform, 3);
 		center.rightFill = Many<UISprite>("rightFill", center.transform, 3);
+		center.centerEmpty = Child<UISprite>("centerEmpty", center.transform);
+		center.centerFill = Child<UISprite>("centerFill", center.transform);
 		hud.suitIconPrefab = Prefab("SuitIcon");
 		Child<UISprite>("SuitIcon", hud.suitIconPrefab.transform);
 		Get<TweenColor>(Label("Label", hud.suitIconPrefab.transform, "").gameObject);

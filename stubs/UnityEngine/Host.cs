@@ -28,6 +28,7 @@ namespace UnityEngine
 		internal Dictionary<string, object> prefs;
 		internal Vector3 mouse, lastMouse, hostMouse;
 		internal bool held, was, hostHeld;
+		internal int buttons, wasButtons, hostButtons;	// mouse buttons 1 and 2, one bit each
 		internal HashSet<KeyCode> keys = new HashSet<KeyCode>(), hostKeys = new HashSet<KeyCode>();
 	}
 
@@ -43,6 +44,7 @@ namespace UnityEngine
 		public static bool QuitRequested => w.quit;
 		public static GameObject CreatePrefab(string name) => new GameObject(name) { prefab = true };
 		public static void SetMouse(Vector3 position, bool button0) { w.hostMouse = position; w.hostHeld = button0; }
+		public static void SetMouseButton(int button, bool down) => w.hostButtons = down ? w.hostButtons | 1 << button : w.hostButtons & ~(1 << button);
 		public static void PressKey(KeyCode key) => w.hostKeys.Add(key);
 		public static void ClickGuiButton(string text) => w.guiClick = text;
 		public static void Quit() => Application.Quit();

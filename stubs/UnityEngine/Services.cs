@@ -25,9 +25,9 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) => touches[index];
 		public static bool GetKey(KeyCode key) => Host.w.keys.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => Host.w.keys.Contains(key);
-		public static bool GetMouseButton(int button) => button == 0 && Host.w.held;
-		public static bool GetMouseButtonDown(int button) => button == 0 && Host.w.held && !Host.w.was;
-		public static bool GetMouseButtonUp(int button) => button == 0 && !Host.w.held && Host.w.was;
+		public static bool GetMouseButton(int button) => button == 0 ? Host.w.held : (Host.w.buttons >> button & 1) != 0;
+		public static bool GetMouseButtonDown(int button) => button == 0 ? Host.w.held && !Host.w.was : ((Host.w.buttons & ~Host.w.wasButtons) >> button & 1) != 0;
+		public static bool GetMouseButtonUp(int button) => button == 0 ? !Host.w.held && Host.w.was : ((~Host.w.buttons & Host.w.wasButtons) >> button & 1) != 0;
 
 		// On Android the finger is both the mouse and touch 0.
 		public static Touch[] touches
@@ -45,6 +45,8 @@ namespace UnityEngine
 		{
 			World w = Host.w;
 			w.was = w.held;
+			w.wasButtons = w.buttons;
+			w.buttons = w.hostButtons;
 			w.held = w.hostHeld;
 			w.lastMouse = w.mouse;
 			w.mouse = w.hostMouse;

@@ -1,0 +1,70 @@
+// The start: what look shows of the fight that has no label: the HUD's health and armor bars, the armed weapon, the robot boss, the cosmic fuse, the letterbox.
+using System.Collections.Generic;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static partial class Scenes
+{
+	public static void LookCombat()
+	{
+		List<string> parts = new List<string>();
+		InteractiveHUD hud = (InteractiveHUD)Object.FindObjectOfType(typeof(InteractiveHUD));
+		if (hud)
+		{
+			Bar(parts, "health", hud.hudHealthBar, hud.hudHealthBarFill);
+			Bar(parts, "gaia", hud.hudGaiaHealthBar, hud.hudGaiaFill);
+			Bar(parts, "armor", hud.hudArmorBar, hud.hudArmorBarFill);
+			Bar(parts, "colossus", hud.hudColossusArmorBar, hud.hudColossusFill);
+			if (Object.FindObjectOfType(typeof(RechargeHealthBlock)) || Object.FindObjectOfType(typeof(RechargeHealthCenter)))
+				parts.Add("health recharging");
+		}
+		Railrider rr = Railrider.Instance;
+		RailriderCharacter ch = rr ? rr.charComp : null;
+		if (ch && ch.currentWeapon != null && ch.currentWeapon.isActive)
+			parts.Add("weapon " + ch.currentWeapon.GetWeaponType() + " targets " + ch.currentWeapon.roTargets.Count);
+		int fired = 0;
+		foreach (Projectile p in Object.FindObjectsOfType(typeof(Projectile)))
+			fired += p.wasFired && p.weapon == null ? 1 : 0;
+		if (fired > 0)
+			parts.Add("enemy fire " + fired);
+		if (ch && ch.stunned)
+			parts.Add("stunned");
+		if (rr && rr.cycleStats != null && rr.cycleStats.enemiesShot > 0)
+			parts.Add("shot " + rr.cycleStats.enemiesShot);
+		foreach (Enemy_RobotBoss boss in Object.FindObjectsOfType(typeof(Enemy_RobotBoss)))
+		{
+			int claws = 0, lasers = 0, targets = 0, spawned = 0;
+			foreach (RailriderObject o in Object.FindObjectsOfType(typeof(RailriderObject)))
+			{
+				if (o.obstacleType == ObstacleType.BossArm)
+					claws += o.collider.enabled ? 1 : 0;
+				else if (o.obstacleType == ObstacleType.BossLaser)
+					lasers++;
+				else if (o.observerTransformer == boss.transform)
+					targets++;
+				else if (o.fromBoss)
+					spawned++;
+			}
+			parts.Add("boss " + boss.currentState + " (claws " + claws + ", laser " + lasers + ", targets " + targets + ", spawned " + spawned + ")");
+		}
+		if (ch && ch.cosmicFuse && (ch.cosmicFuse.currentState == CosmicFuseState.Carry || ch.cosmicFuse.currentState == CosmicFuseState.Toss))
+			parts.Add("cosmic fuse " + ch.cosmicFuse.currentState);
+		if (rr && rr.hudComp && rr.hudComp.letterboxHelper && rr.hudComp.letterboxHelper.currentState == HUDLetterboxState.On)
+			parts.Add("letterbox");
+		if (parts.Count > 0)
+			System.Console.WriteLine("run: " + string.Join(", ", parts));
+	}
+
+	static void Bar(List<string> parts, string name, GameObject bar, GameObject[] fills)
+	{
+		if (!bar || !bar.active || fills == null)
+			return;
+		int n = 0;
+		foreach (GameObject f in fills)
+		{
+			if (f && f.active)
+				n++;
+		}
+		parts.Add(name + " " + n);
+	}
+}
