@@ -33,7 +33,8 @@ public static partial class Scenes
 			parts.Add("shot " + rr.cycleStats.enemiesShot);
 		foreach (Enemy_RobotBoss boss in Object.FindObjectsOfType(typeof(Enemy_RobotBoss)))
 		{
-			int claws = 0, lasers = 0, targets = 0, spawned = 0;
+			int claws = 0, lasers = 0, targets = 0, thrown = 0;
+			string drop = "";
 			foreach (RailriderObject o in Object.FindObjectsOfType(typeof(RailriderObject)))
 			{
 				if (o.obstacleType == ObstacleType.BossArm)
@@ -42,10 +43,12 @@ public static partial class Scenes
 					lasers++;
 				else if (o.observerTransformer == boss.transform)
 					targets++;
-				else if (o.fromBoss)
-					spawned++;
+				else if (o.fromBoss && o.objectType == ObjectType.FloatObstacle)
+					thrown++;
+				else if (o.objectType == ObjectType.Health || o.objectType == ObjectType.Armor)
+					drop = ", drop " + o.objectType;
 			}
-			parts.Add("boss " + boss.currentState + " (claws " + claws + ", laser " + lasers + ", targets " + targets + ", spawned " + spawned + ")");
+			parts.Add("boss " + boss.currentState + " (claws " + claws + ", laser " + lasers + ", targets " + targets + ", thrown " + thrown + drop + ")");
 		}
 		if (ch && ch.cosmicFuse && (ch.cosmicFuse.currentState == CosmicFuseState.Carry || ch.cosmicFuse.currentState == CosmicFuseState.Toss))
 			parts.Add("cosmic fuse " + ch.cosmicFuse.currentState);
