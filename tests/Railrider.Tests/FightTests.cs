@@ -143,7 +143,9 @@ public class FightTests
 		// the first fight opens with the claws
 		Assert.Contains("boss Arm", runs.Skip(intro).First(r => r.Contains("boss ") && !r.Contains("boss Intro")));
 		Assert.True(First(runs, "cosmic fuse Carry") >= death);
-		Assert.True(First(runs, "letterbox") > intro);
+		int letterbox = First(runs, "letterbox");
+		Assert.True(letterbox > death);
+		Assert.True(Array.FindIndex(runs, letterbox, r => !r.Contains("letterbox")) > letterbox);
 		Assert.Contains("HUD/hudMissionObjectiveLabel: Defeat the boss", screen);
 		Assert.Equal("1", game.Saved("Kill_Boss_X_Times1"));
 	}
