@@ -1,4 +1,3 @@
-using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -11,17 +10,10 @@ public class DeathTests
 	// The GET ORBS? prompt's NO, pressed with the finger inside the HUD's quit-box rects (native 720x480 on the 960x640 screen).
 	const string PromptNo = "hold 440 261; release; wait 1; ";
 
-	internal static Game Seeded(string prefs)
-	{
-		Game game = new Game();
-		File.WriteAllText(game.Prefs, prefs.Replace(" ", "\t").Replace(";", "\n"));
-		return game;
-	}
-
 	[Fact]
 	public void FirstDeathGivesFiftyOrbsThenOffersAContinue()
 	{
-		using Game game = Seeded("i PlayerID 2");
+		using Game game = new Game("i PlayerID 2");
 		string[] looks = game.Play(Run + Die + "look; tap okButton; wait 1; look").Split("--\n");
 		Assert.Contains("UI Root (3D)/Camera/Tutorial_FreeOrbs/okButton", looks[0]);
 		Assert.DoesNotContain("HUD/", looks[0]);
@@ -53,7 +45,7 @@ public class DeathTests
 	[Fact]
 	public void TooFewOrbsAsksToGetOrbsAndNoReturnsToTheContinueScreen()
 	{
-		using Game game = Seeded("i shouldShowOrbRewardScreen 0");
+		using Game game = new Game("i shouldShowOrbRewardScreen 0");
 		string[] looks = game.Play(Run + Die + "tap continueButton; wait 1; look; " + PromptNo + "look").Split("--\n");
 		Assert.Contains("gui box: GET ORBS?", looks[0]);
 		Assert.DoesNotContain("ContinueScreen", looks[0]);
@@ -86,7 +78,7 @@ public class DeathTests
 	[Fact]
 	public void GameOverRestartReloadsTheLevelToTheReadyScreen()
 	{
-		using Game game = Seeded("i shouldShowOrbRewardScreen 0");
+		using Game game = new Game("i shouldShowOrbRewardScreen 0");
 		string screen = game.Play(Run + Die + GiveUp + "tap restartButton; wait 5; look");
 		Assert.StartsWith("level: level01", screen);
 		Assert.Contains("ReadyScreen/goButton", screen);
@@ -96,7 +88,7 @@ public class DeathTests
 	[Fact]
 	public void GameOverMainMenuReturnsToTheMenu()
 	{
-		using Game game = Seeded("i shouldShowOrbRewardScreen 0");
+		using Game game = new Game("i shouldShowOrbRewardScreen 0");
 		string screen = game.Play(Run + Die + GiveUp + "tap mainMenuButton; wait 5; look");
 		Assert.StartsWith("level: menu_scene", screen);
 		Assert.Contains("MainMenu/PlayButton", screen);
@@ -107,7 +99,7 @@ public class DeathTests
 	[Fact]
 	public void GameOverUpgradesOpensTheHeroList()
 	{
-		using Game game = Seeded("i shouldShowOrbRewardScreen 0");
+		using Game game = new Game("i shouldShowOrbRewardScreen 0");
 		string screen = game.Play(Run + Die + GiveUp + "tap upgradesButton; wait 1; look");
 		Assert.Contains("HeroList/joinButton", screen);
 		Assert.DoesNotContain("GameOverScreen", screen);
@@ -116,7 +108,7 @@ public class DeathTests
 	[Fact]
 	public void AfterTheFirstGameGivingUpOffersAGiftPackAnsweredUnpaid()
 	{
-		using Game game = Seeded("i shouldShowOrbRewardScreen 0;i diyicwan 0");
+		using Game game = new Game("i shouldShowOrbRewardScreen 0;i diyicwan 0");
 		string[] looks = game.Play(Run + Die + "tap noButton; wait 1; look; tap YoulinScreen/upgradesButton; tap JunlinScreen/upgradesButton; wait 1; look").Split("--\n");
 		// one of the two packs, drawn at random
 		Assert.Matches("(Youlin|Junlin)Screen/upgradesButton", looks[0]);

@@ -16,12 +16,7 @@ public class FightTests
 	// Saved ints "key=value" (the unlocks bought, the suit worn) before the game starts.
 	static Game With(params string[] prefs)
 	{
-		Game game = new Game();
-		string text = "";
-		foreach (string p in new[] { "bFirstHowToPlay=1", "hasWatchedCutscene=1", "bFirstWeaponTutorial=1" }.Concat(prefs))
-			text += "i\t" + p.Replace("=", "\t") + "\n";
-		File.WriteAllText(game.Prefs, text);
-		return game;
+		return new Game(new[] { "bFirstHowToPlay=1", "hasWatchedCutscene=1", "bFirstWeaponTutorial=1" }.Concat(prefs).Select(p => "i " + p.Replace("=", " ")).ToArray());
 	}
 
 	static string Looks(int count, string step = "1")
@@ -93,7 +88,7 @@ public class FightTests
 	public void EmpStunsThePlayerAndGatorBotsFire()
 	{
 		using Game game = With("Health_Ability=1", "Armor_Ability Stage=5");
-		string screen = game.Play(Run + Charge + Looks(25));
+		string screen = game.Play(Run + Charge + "move 380 320; " + Looks(25));
 		Assert.Contains("stunned", screen);
 		Assert.Contains("HUD/hudMissionObjectiveLabel: ERROR ---EMP DETECTED---", screen);
 		Assert.Contains("enemy fire", screen);

@@ -1,5 +1,6 @@
 // Runs the game as examples/Play starts it, in its own process with its own prefs file, and types commands into it.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using UnityEngine;
@@ -11,6 +12,20 @@ public class Game : IDisposable
 	public bool PayAnswersPaid;
 	// The other players' Game Center scores, a line "leaderboardId<TAB>playerId<TAB>alias<TAB>value" each (the stand-in reads this file at start).
 	public string GameCenterScores => Prefs + ".gamecenter";
+
+	// A game whose prefs file already holds what earlier sessions saved: entries "type key value" (type i, f or s; the key may hold spaces), one an argument or several joined by ';'.
+	public Game(params string[] prefs)
+	{
+		List<string> lines = new List<string>();
+		foreach (string entry in string.Join(";", prefs).Split(';', StringSplitOptions.RemoveEmptyEntries))
+		{
+			string e = entry.Trim().Replace('\t', ' ');
+			int first = e.IndexOf(' '), last = e.LastIndexOf(' ');
+			lines.Add(e.Substring(0, first) + "\t" + e.Substring(first + 1, last - first - 1) + "\t" + e.Substring(last + 1));
+		}
+		if (lines.Count > 0)
+			File.WriteAllLines(Prefs, lines);
+	}
 
 	// Types the commands (one a line) into a fresh start of the game and returns what it printed.
 	public string Play(string commands, string firstScene = null)

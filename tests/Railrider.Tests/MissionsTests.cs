@@ -11,9 +11,7 @@ public class MissionsTests
 	// A returning player (past the how-to-play) whose saved progress holds the given prefs, each "type key value" (i, f or s).
 	internal static Game Returning(params string[] prefs)
 	{
-		Game game = new Game();
-		File.WriteAllLines(game.Prefs, prefs.Prepend("i bFirstHowToPlay 1").Select(p => p.Replace(' ', '\t')));
-		return game;
+		return new Game(prefs.Prepend("i bFirstHowToPlay 1").ToArray());
 	}
 
 	[Fact]

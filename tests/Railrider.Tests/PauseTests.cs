@@ -16,7 +16,7 @@ public class PauseTests
 	[Fact]
 	public void PauseListsTheMissionsTogglesSoundAndResumes()
 	{
-		using Game game = DeathTests.Seeded("i Go_X_Meters1000Assigned 1");
+		using Game game = new Game("i Go_X_Meters1000Assigned 1");
 		string[] looks = game.Play(DeathTests.Run + "tap hudPauseButton; wait 1; look; wait 2; tap musicToggle; look; tap musicToggle; tap sfxToggle; look; "
 			+ "tap resumeButton; wait 2; look").Split("--\n");
 		Assert.Contains("Pause/missionDescription1: Fly 1,000 meters\n", looks[0]);

@@ -1,4 +1,3 @@
-using System.IO;
 using Xunit;
 
 // The upgrade shop (IMGUI), the IAP store and the gift packs. The shop's buttons without text are pressed with the finger:
@@ -20,17 +19,10 @@ public class ShopTests
 
 	static string Buy(int y) => "hold 498 " + y + "; release; button Buy; ";
 
-	static Game Seeded(string prefs)
-	{
-		Game game = new Game();
-		File.WriteAllText(game.Prefs, prefs.Replace(" ", "\t").Replace(";", "\n"));
-		return game;
-	}
-
 	[Fact]
 	public void BuyingUpgradesAndASuitChargesAndSavesThem()
 	{
-		using Game game = Seeded("i coins 3000;i powerOrbs 600");
+		using Game game = new Game("i coins 3000;i powerOrbs 600");
 		string[] screens = game.Play(Menu + OpenShop + Buy(upgradeRows[0]) + Buy(upgradeRows[3]) + Buy(upgradeRows[4]) + "look; "
 			+ PromptNo + SuitsTab + Buy(suitRows[1]) + "look; " + Back + "look").Split("--\n");
 		Assert.Contains("gui label: 1,500\n", screens[0]);
@@ -51,7 +43,7 @@ public class ShopTests
 	[Fact]
 	public void AnUpgradeWaitsForTheOneItDependsOn()
 	{
-		using Game game = Seeded("i coins 3000");
+		using Game game = new Game("i coins 3000");
 		string screen = game.Play(Menu + OpenShop + Buy(upgradeRows[1]) + "look; " + Buy(upgradeRows[0]) + Buy(upgradeRows[1]));
 		Assert.Contains("gui label: 3,000\n", screen);
 		Assert.DoesNotContain("GET COINS?", screen);
@@ -62,7 +54,7 @@ public class ShopTests
 	[Fact]
 	public void AnOrbItemWithoutOrbsOffersTheOrbStore()
 	{
-		using Game game = Seeded("i coins 3000");
+		using Game game = new Game("i coins 3000");
 		string[] screens = game.Play(Menu + OpenShop + Buy(upgradeRows[0]) + Buy(upgradeRows[2]) + "look; " + PromptYes + "look").Split("--\n");
 		Assert.Contains("gui box: GET ORBS?", screens[0]);
 		Assert.Contains("IAPStore/orbClippingPanel/orbList/IAPStoreItem(Clone)/countLabel: 300", screens[1]);
@@ -74,7 +66,7 @@ public class ShopTests
 	[Fact]
 	public void RefillsTabListsTheCharges()
 	{
-		using Game game = Seeded("i coins 3000");
+		using Game game = new Game("i coins 3000");
 		string screen = game.Play(Menu + OpenShop + RefillsTab + "look");
 		Assert.Contains("gui label: Armor Repair\ngui label: Fills the bonus bar\ngui label: 2,000\ngui label: Bonus Bar Refill\n", screen);
 	}
@@ -93,7 +85,7 @@ public class ShopTests
 	[Fact]
 	public void CoinIconOpensTheAndroidProductList()
 	{
-		using Game game = Seeded("i coins 3000");
+		using Game game = new Game("i coins 3000");
 		string[] screens = game.Play(Menu + OpenShop + CoinIcon + "look; tap orbsTabButton; look; tap IAPStore/backButton; look").Split("--\n");
 		Assert.Contains("coinClippingPanel/coinList/IAPStoreItem(Clone)/countLabel: 4,000\n", screens[0]);
 		Assert.Contains("coinClippingPanel/coinList/IAPStoreItem(Clone)/priceLabel: ¥4.00\n", screens[0]);
@@ -108,7 +100,7 @@ public class ShopTests
 	[Fact]
 	public void OneClickUpgradeIsAnsweredUnpaid()
 	{
-		using Game game = Seeded("i coins 3000");
+		using Game game = new Game("i coins 3000");
 		string screen = game.Play(Menu + OpenShop + OneClickUpgrade + "look");
 		Assert.Contains("gui label: Holds 1 armor\n", screen);
 		Assert.Equal("0", game.Saved("Armor_Ability Stage"));
@@ -118,7 +110,7 @@ public class ShopTests
 	[Fact]
 	public void OneClickUpgradePaidSetsTheStages()
 	{
-		using Game game = Seeded("i coins 3000");
+		using Game game = new Game("i coins 3000");
 		game.PayAnswersPaid = true;
 		string screen = game.Play(Menu + OpenShop + OneClickUpgrade + "look");
 		Assert.Contains("gui label: Holds 5 armor\ngui label: MAXED\ngui label: Armor\n", screen);
@@ -134,7 +126,7 @@ public class ShopTests
 	[Fact]
 	public void TitanPackIsAnsweredUnpaid()
 	{
-		using Game game = Seeded(TitanPack);
+		using Game game = new Game(TitanPack);
 		string[] screens = game.Play(ToTitanPack + "look; tap FreeSuitScreen/upgradesButton; wait 1; look").Split("--\n");
 		Assert.Contains("FreeSuitScreen/upgradesButton", screens[0]);
 		Assert.DoesNotContain("MainMenu", screens[0]);
@@ -147,7 +139,7 @@ public class ShopTests
 	[Fact]
 	public void TitanPackPaidGivesColossusAndCoins()
 	{
-		using Game game = Seeded(TitanPack);
+		using Game game = new Game(TitanPack);
 		game.PayAnswersPaid = true;
 		string screen = game.Play(ToTitanPack + "tap FreeSuitScreen/upgradesButton; wait 1; tap iapButton; wait 1; look");
 		Assert.Contains("gui label: 5,500\n", screen);

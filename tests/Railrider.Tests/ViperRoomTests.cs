@@ -1,4 +1,3 @@
-using System.IO;
 using Xunit;
 
 public class ViperRoomTests
@@ -9,9 +8,7 @@ public class ViperRoomTests
 	// The state a run of 5+ cycles leaves (TryTimeForViperRoom): the unlock time, here second 1 of the session.
 	static Game Unlocked()
 	{
-		Game game = new Game();
-		File.WriteAllText(game.Prefs, "f\ttimeForViperRoom\t1\n");
-		return game;
+		return new Game("f timeForViperRoom 1");
 	}
 
 	// The button shows 5 s after settings open; a tap opens the room; Back before 5 s is ignored.
