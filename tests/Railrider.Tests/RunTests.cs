@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.IO;
 using System.Text;
@@ -190,5 +191,17 @@ public class RunTests
 		string[] looks = game.Play(Start + "; wait 20; release; look; tap okButton; wait 3; tap ContinueScreen/continueButton; wait 1; look").Split("--");
 		Assert.Contains("music audioMusicController", looks[0]);
 		Assert.Contains("music LevelMusic", looks[1]);
+	}
+
+	// A lap of the planet (about 9 km, flown with the game's own desktop cheat, the middle button: invincible and fast) saves the world once and raises the max multiplier.
+	[Fact]
+	public void ACompletedLapCountsACycle()
+	{
+		using Game game = new Game("i bFirstHowToPlay 1");
+		string screen = game.Play("wait 40; tap PlayButton; wait 5; tap goButton; hold 480 320; hold 480 320 2; wait 40; " + string.Concat(Enumerable.Repeat("wait 1; look; ", 20)));
+		Assert.Contains("HUD/hudMaxMultiplier: Max Multiplier\\nincreased to:\\nx10", screen);
+		Assert.Equal("1", game.Saved("totalWorldSaves"));
+		Assert.Equal("1", game.Saved("mostCyclesComplete"));
+		Assert.Equal("10", game.Saved("maxMultiplier"));
 	}
 }

@@ -50,4 +50,14 @@ public class ViperRoomTests
 		Assert.DoesNotContain(Button, screen);
 		Assert.Null(game.Saved("timeForViperRoom"));
 	}
+
+	// Five laps of the planet in one run (flown with the game's desktop cheat, the middle button), then quitting the run, unlock the room.
+	[Fact]
+	public void FiveLapsInOneRunUnlockTheViperRoom()
+	{
+		using Game game = new Game("i bFirstHowToPlay 1");
+		string screen = game.Play("wait 40; tap PlayButton; wait 5; tap goButton; hold 480 320; hold 480 320 2; wait 250; key Escape; tap quitButton; key Return; wait 5; tap settingsButton; wait 6; look");
+		Assert.Contains(Button, screen);
+		Assert.Equal("1", game.Saved("viperRoomUnlockCount"));
+	}
 }
