@@ -1,8 +1,8 @@
+// The game's Weapon (missing from the decompile): base of the player's weapons. Equipped from a weapon pickup, it fires a Projectile at each
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-// Stand-in for the game's missing Weapon: base of the player's weapons. Equipped from a weapon pickup, it fires a Projectile at each
 // object RailriderObject targets while active, and ejects itself when its duration runs out.
 public class Weapon : MonoBehaviour {
 	public GameObject weaponPrefab;

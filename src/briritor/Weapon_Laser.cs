@@ -1,4 +1,4 @@
-// Stand-in for the game's missing Weapon_Laser: the laser weapon, never made available.
+// The game's Weapon_Laser (missing from the decompile): the laser weapon, never made available.
 public class Weapon_Laser : Weapon {
 	public override WeaponType GetWeaponType() {
 		return WeaponType.Laser;

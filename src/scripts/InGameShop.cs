@@ -1,6 +1,6 @@
+// The game's InGameShop (missing from the decompile): the 3D shop set-piece behind the shop UI, showing the player model in the chosen suit.
 using UnityEngine;
 
-// Stand-in for the game's missing InGameShop: the 3D shop set-piece behind the shop UI, showing the player model in the chosen suit.
 public class InGameShop : MonoBehaviour {
 	// The model RailriderModel.ChangeMaterial re-skins (it needs a renderer and a parent): the regular or the heavy one.
 	public GameObject shopModel;

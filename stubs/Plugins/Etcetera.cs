@@ -99,4 +99,4 @@ public class EtceteraTwoManager : MonoBehaviour
 	public static event Action screenMirroringDidStopEvent;
 }
 
-[Flags] public enum P31RemoteNotificationType { None = 0, Badge = 1, Sound = 2, Alert = 4 }
+[Flags] public enum P31RemoteNotificationType { Badge = 1, Sound = 2, Alert = 4 }

@@ -57,7 +57,7 @@ public class FacebookManager : MonoBehaviour
 
 namespace Prime31
 {
-	public enum HTTPVerb { GET, POST, PUT, DELETE }
+	public enum HTTPVerb { GET }
 
 	public class Facebook
 	{

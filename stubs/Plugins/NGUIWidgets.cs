@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 public class UIWidget : MonoBehaviour {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum Pivot { Left, Center }
 	public Color color = Color.white;
 	public Pivot pivot = Pivot.Center;
 	public int depth;
@@ -52,7 +52,7 @@ public class UIImageButton : MonoBehaviour {}
 public class TypewriterEffect : MonoBehaviour {}
 
 public class UIAnchor : MonoBehaviour {
-	public enum Side { BottomLeft, Left, TopLeft, Top, TopRight, Right, BottomRight, Bottom, Center }
+	public enum Side { BottomLeft, BottomRight, Center }
 	public Camera uiCamera;
 	public Side side = Side.Center;
 }

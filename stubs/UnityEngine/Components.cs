@@ -147,7 +147,6 @@ namespace UnityEngine
 			AnimationState s = this[newName];
 			if (!s) states.Add(s = new AnimationState { name = newName });
 			s.clip = clip;
-			s.wrapMode = clip.wrapMode;
 		}
 
 		public bool Play()
@@ -200,7 +199,7 @@ namespace UnityEngine
 			{
 				if (!s.enabled) continue;
 				s.time += Time.deltaTime * s.speed;
-				if (s.time >= s.length && s.wrapMode != WrapMode.Loop && s.wrapMode != WrapMode.PingPong && s.wrapMode != WrapMode.ClampForever) s.Stop();
+				if (s.time >= s.length) s.Stop();
 			}
 		}
 	}
@@ -209,7 +208,6 @@ namespace UnityEngine
 	{
 		internal AnimationClip clip;
 		internal float time, speed = 1f;
-		internal WrapMode wrapMode;
 		public bool enabled;
 		public float weight;
 		public int layer;
@@ -229,21 +227,11 @@ namespace UnityEngine
 		StopAll = 4
 	}
 
-	public enum WrapMode
-	{
-		Default = 0,
-		Once = 1,
-		Loop = 2,
-		PingPong = 4,
-		ClampForever = 8
-	}
-
 	public class Motion : Object { }
 
 	public sealed class AnimationClip : Motion
 	{
 		public float length { get; set; }
-		public WrapMode wrapMode;
 	}
 
 	public sealed class AudioSource : Behaviour

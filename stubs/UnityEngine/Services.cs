@@ -136,7 +136,6 @@ namespace UnityEngine
 	public enum NetworkReachability
 	{
 		NotReachable = 0,
-		ReachableViaCarrierDataNetwork = 1,
 		ReachableViaLocalAreaNetwork = 2
 	}
 
@@ -213,18 +212,14 @@ namespace UnityEngine
 
 		static string Esc(string s) => s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
 		static T Get<T>(string key, T defaultValue) => Data.TryGetValue(key, out object v) && v is T t ? t : defaultValue;
-		public static int GetInt(string key) => Get(key, 0);
 		public static int GetInt(string key, int defaultValue) => Get(key, defaultValue);
-		public static float GetFloat(string key) => Get(key, 0f);
 		public static float GetFloat(string key, float defaultValue) => Get(key, defaultValue);
-		public static string GetString(string key) => Get(key, "");
 		public static string GetString(string key, string defaultValue) => Get(key, defaultValue);
 		public static void SetInt(string key, int value) => Data[key] = value;
 		public static void SetFloat(string key, float value) => Data[key] = value;
 		public static void SetString(string key, string value) => Data[key] = value ?? "";
 		public static bool HasKey(string key) => Data.ContainsKey(key);
 		public static void DeleteKey(string key) => Data.Remove(key);
-		public static void DeleteAll() => Data.Clear();
 
 		public static void Save()
 		{

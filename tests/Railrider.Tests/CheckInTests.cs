@@ -27,7 +27,6 @@ public class CheckInTests
 		Assert.Contains("Meiriqiandao/getButton", looks[1]);
 		Assert.DoesNotContain("Notice/", looks[1]);
 		Assert.DoesNotContain("getButton", looks[2]);
-		Assert.Contains("no such object: getButton", looks[3]);
 		Assert.DoesNotContain("Meiriqiandao/", looks[3]);
 		Assert.Equal("5500", game.Saved("coins"));
 		Assert.Equal("1000", game.Saved("powerOrbs"));

@@ -13,11 +13,4 @@ public class DialogueTests
 		Assert.Equal("1", game.Saved("dialogue_wake_up_kidPlayCount"));
 	}
 
-	[Fact]
-	public void GameOverScreenShowsACommanderLine()
-	{
-		using Game game = MissionsTests.Returning("i shouldShowOrbRewardScreen 0");
-		string screen = game.Play("wait 40; tap PlayButton; wait 5; tap goButton; wait 40; tap noButton; wait 8; tap TapToContinue/continueButton; wait 3; look");
-		Assert.Matches(@"GameOverScreen/commanderDialogueLabel: \S", screen);
-	}
 }

@@ -87,8 +87,7 @@ public class LeaderboardTests
 	[Fact]
 	public void PassingTheOwnBestDistancePutsUpItsMarker()
 	{
-		using Game game = new Game();
-		File.WriteAllText(game.Prefs, "f\tLocalHighDistance\t500\ni\tpowerOrbs\t1000\n");
+		using Game game = new Game("f LocalHighDistance 500", "i powerOrbs 1000");
 		string screen = game.Play(KeepContinuing(300));
 		Assert.Matches("Graphic_PlayerDistance\\(Clone\\)/label: Best distance (5\\d\\d|[6-9]\\d\\d)m", screen);
 	}

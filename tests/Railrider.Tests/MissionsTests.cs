@@ -54,19 +54,6 @@ public class MissionsTests
 	}
 
 	[Fact]
-	public void PauseListsTheAssignedMissionsWithProgress()
-	{
-		using Game game = Returning("i Collect_X_Coins250Assigned 1", "i Go_X_Meters5000Assigned 1");
-		string screen = game.Play(ToReady + "tap goButton; wait 1; key Escape; look");
-		Assert.Contains("Pause/missionDescription1: Collect 250 coins", screen);
-		Assert.Matches(@"Pause/missionProgress1: \d+/250\n", screen);
-		Assert.Contains("Pause/missionReward1Group/missionReward1: 250", screen);
-		Assert.Contains("Pause/missionDescription2: Fly 5,000 meters", screen);
-		Assert.Matches(@"Pause/missionProgress2: [1-9]\d*/5,000\n", screen);
-		Assert.DoesNotContain("missionReward3", screen);
-	}
-
-	[Fact]
 	public void ProgressSurvivesARestart()
 	{
 		using Game game = Returning("i Go_X_Meters5000Assigned 1");

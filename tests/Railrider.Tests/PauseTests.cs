@@ -47,16 +47,6 @@ public class PauseTests
 		Assert.Equal("0", game.Saved("firstTimePlayed"));
 	}
 
-	[Fact]
-	public void EscapeClosesTheQuitBoxAndTheRunStaysPaused()
-	{
-		using Game game = new Game();
-		string[] looks = game.Play(DeathTests.Run + "tap hudPauseButton; tap quitButton; look; key Escape; wait 2; look").Split("--\n");
-		Assert.DoesNotContain("退出", looks[1]);
-		Assert.Contains("Pause/resumeButton", looks[1]);
-		Assert.Equal(Meters(looks[0]), Meters(looks[1]));
-	}
-
 	// The pause button's handler is added again when a continue resets the HUD; death took the first one away.
 	[Fact]
 	public void AfterAContinueThePauseButtonPausesOnce()

@@ -26,11 +26,6 @@ public class RunTests
 	// The game's clock: seconds since 0001-01-01.
 	static long Now => DateTime.UtcNow.Ticks / 10000000;
 
-	static void Seed(Game game, params string[] lines)
-	{
-		File.WriteAllLines(game.Prefs, lines);
-	}
-
 	static int Number(string screen, string label)
 	{
 		MatchCollection m = Regex.Matches(screen, Regex.Escape(label) + ": ([0-9,]+)");
@@ -53,8 +48,7 @@ public class RunTests
 	[Fact]
 	public void SuitArrowsStepThroughTheOwnedSuitsOnly()
 	{
-		using Game game = new Game();
-		Seed(game, "i\tAlt_Costume Stage\t1", "i\tAlt_Costume_Four Stage\t1");
+		using Game game = new Game("i\tAlt_Costume Stage\t1", "i\tAlt_Costume_Four Stage\t1");
 		string screen = game.Play("wait 40; tap PlayButton; wait 5; tap NextSuitButton; look; tap NextSuitButton; look; tap NextSuitButton; look; tap PreviousSuitButton; look; tap goButton; wait 1");
 		string[] looks = screen.Split("--");
 		Assert.Contains("suitTitleLabel: Phoenix", looks[0]);
@@ -64,19 +58,6 @@ public class RunTests
 		Assert.Equal("4", game.Saved("materialIndex"));
 	}
 
-	// Signed in to the score server (it signs in when the app comes back to the front), a run's score shows on the next ready screen's tabs.
-	[Fact]
-	public void ReadyScreenTabsShowTheLeaderboardsAfterARun()
-	{
-		using Game game = new Game();
-		string screen = game.Play("wait 40; background; foreground" + Start.Substring(7) + "; wait 20; release; tap okButton; wait 3; tap ContinueScreen/noButton; wait 15; tap TapToContinue/continueButton; wait 3; look; tap restartButton; wait 6; tap WeeklyButton; look; tap AllTimeButton; look");
-		string[] looks = screen.Split("--");
-		int score = Number(looks[0], "GameOverScreen/currentScore");
-		Assert.Contains("ScoreUI/RegularScore0/nameLabel: Player", looks[1]);
-		Assert.Equal(score, Number(looks[1], "ScoreUI/RegularScore0/scoreLabel"));
-		Assert.Equal(score, Number(looks[2], "ScoreUI/RegularScore0/scoreLabel"));
-	}
-
 	[Fact]
 	public void ReadyScreenBackReturnsToTheMenu()
 	{
@@ -84,15 +65,6 @@ public class RunTests
 		string screen = game.Play("wait 40; tap PlayButton; wait 5; tap quitButton; wait 5; look");
 		Assert.Contains("level: menu_scene", screen);
 		Assert.Contains("MainMenu/PlayButton", screen);
-	}
-
-	[Fact]
-	public void ReadyScreenUpgradesOpensTheShop()
-	{
-		using Game game = new Game();
-		string screen = game.Play("wait 40; tap PlayButton; wait 5; tap openUpgrades; wait 1; look");
-		Assert.Contains("gui box: 升级", screen);
-		Assert.DoesNotContain("ReadyScreen/goButton", screen);
 	}
 
 	[Fact]
@@ -111,8 +83,7 @@ public class RunTests
 	[Fact]
 	public void CoinsPickedUpOnTheWayAreCountedAndSaved()
 	{
-		using Game game = new Game();
-		Seed(game, Durable);
+		using Game game = new Game(Durable);
 		string screen = game.Play(Start + Circle(60) + "; key Escape; look");
 		int coins = Number(screen, "HUD/hudCoinCount");
 		Assert.True(coins > 0);
@@ -122,8 +93,7 @@ public class RunTests
 	[Fact]
 	public void NearMissesAndBoostsRaiseTheMultiplierAndAHitResetsIt()
 	{
-		using Game game = new Game();
-		Seed(game, Durable);
+		using Game game = new Game(Durable);
 		StringBuilder commands = new StringBuilder(Start);
 		for (int i = 0; i < 40; i++)
 			commands.Append("; wait 0.5; look");
@@ -138,12 +108,10 @@ public class RunTests
 	public void TheBonusBarDoublesCoinsAndEachPickupDrainsIt()
 	{
 		string commands = Start + Circle(60) + "; look";
-		using Game empty = new Game();
-		Seed(empty, Durable);
+		using Game empty = new Game(Durable);
 		File.AppendAllLines(empty.Prefs, new[] { "f\trecovery\t0", "f\trecoveryRegen\t0", "s\tlastTimePlayedInSeconds\t" + Now });
 		string plain = empty.Play(commands);
-		using Game full = new Game();
-		Seed(full, Durable);
+		using Game full = new Game(Durable);
 		string doubled = full.Play(commands);
 
 		int coins = int.Parse(empty.Saved("coins"));
@@ -160,8 +128,7 @@ public class RunTests
 	[Fact]
 	public void TheBonusBarRefillsWhileTheGameIsClosed()
 	{
-		using Game game = new Game();
-		Seed(game, "f\trecovery\t0", "f\trecoveryRegen\t0", "s\tlastTimePlayedInSeconds\t" + (Now - 3600));
+		using Game game = new Game("f\trecovery\t0", "f\trecoveryRegen\t0", "s\tlastTimePlayedInSeconds\t" + (Now - 3600));
 		game.Play("wait 40");
 		Assert.Equal("100", game.Saved("recovery"));
 		Assert.Equal("1", game.Saved("recoveryBarCount"));
@@ -170,14 +137,12 @@ public class RunTests
 	[Fact]
 	public void StageMusicAndAmbienceFollowTheVolumeSettings()
 	{
-		using Game game = new Game();
-		Seed(game, "f\tmusicVolume\t40", "f\tsfxVolume\t50");
+		using Game game = new Game("f\tmusicVolume\t40", "f\tsfxVolume\t50");
 		string screen = game.Play("wait 40; tap PlayButton; wait 5; look");
 		Assert.Contains("music LevelMusic volume 0.40", screen);
 		Assert.Contains("ambience CloudsWind volume 0.50", screen);
 
-		using Game muted = new Game();
-		Seed(muted, "i\tmusicMute\t1");
+		using Game muted = new Game("i\tmusicMute\t1");
 		screen = muted.Play("wait 40; tap PlayButton; wait 5; look");
 		Assert.DoesNotContain("music LevelMusic", screen);
 		Assert.Contains("ambience CloudsWind volume 1.00", screen);

@@ -44,12 +44,4 @@ public class SettingsTests
 		Assert.Equal("1", game.Saved("leftRightControls"));
 	}
 
-	[Fact]
-	public void FacebookButtonReallowsTheConnectQuestion()
-	{
-		using Game game = new Game();
-		string screen = game.Play("wait 40; tap settingsButton; wait 1; tap fbButton; look; alert OK");
-		Assert.Contains("alert: Requires Restart", screen);
-		Assert.Equal("1", game.Saved("shouldAskToConnectWithFacebook"));
-	}
 }

@@ -102,6 +102,7 @@ public class ShopTests
 	{
 		using Game game = new Game("i coins 3000");
 		string screen = game.Play(Menu + OpenShop + OneClickUpgrade + "look");
+		Assert.Contains("java currentActivity.pay(Updata", screen);
 		Assert.Contains("gui label: Holds 1 armor\n", screen);
 		Assert.Equal("0", game.Saved("Armor_Ability Stage"));
 		Assert.NotEqual("1", game.Saved("Shoot_Missile"));
@@ -130,6 +131,7 @@ public class ShopTests
 		string[] screens = game.Play(ToTitanPack + "look; tap FreeSuitScreen/upgradesButton; wait 1; look").Split("--\n");
 		Assert.Contains("FreeSuitScreen/upgradesButton", screens[0]);
 		Assert.DoesNotContain("MainMenu", screens[0]);
+		Assert.Contains("java currentActivity.pay(Titan", screens[1]);
 		Assert.DoesNotContain("FreeSuitScreen", screens[1]);
 		Assert.Contains("MainMenu/PlayButton", screens[1]);
 		Assert.Equal("500", game.Saved("coins"));

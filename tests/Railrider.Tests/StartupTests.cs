@@ -1,4 +1,3 @@
-using System.IO;
 using Xunit;
 
 public class StartupTests
@@ -94,8 +93,7 @@ public class StartupTests
 	[Fact]
 	public void QuitDropsTheViperRoomTimer()
 	{
-		using Game game = new Game();
-		File.WriteAllText(game.Prefs, "f\ttimeForViperRoom\t100000\n");
+		using Game game = new Game("f timeForViperRoom 100000");
 		game.Play("wait 30");
 		Assert.Null(game.Saved("timeForViperRoom"));
 	}

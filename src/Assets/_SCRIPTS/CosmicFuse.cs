@@ -1,6 +1,6 @@
+// The game's CosmicFuse (missing from the decompile): the fuse the player picks up from the robot boss, carries, and throws at the end of a cycle.
 using UnityEngine;
 
-// Stand-in for the game's missing CosmicFuse: the fuse the player picks up from the robot boss, carries, and throws at the end of a cycle.
 public class CosmicFuse : MonoBehaviour {
 	public double pickupInterp = 0.0;
 	public double tossInterp = 0.0;

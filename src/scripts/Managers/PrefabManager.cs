@@ -131,9 +131,7 @@ public class PrefabManager : MonoBehaviour
 	{
 		GameObject go = Instantiate(prefab, pos, rot) as GameObject;
 		go.transform.parent = transform;
-		ManagedPrefab mp = go.AddComponent<ManagedPrefab>();
-		mp.prefab = prefab;
-		mp.pool = pp;
+		go.AddComponent<ManagedPrefab>();
 		pp.pool.Add(go.transform);
 		return go.transform;
 	}

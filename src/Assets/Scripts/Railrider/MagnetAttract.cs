@@ -1,9 +1,9 @@
+// The game's MagnetAttract (missing from the decompile): on the magnet (the instance of RailriderCharacter.magnetCollider) it switches on a
+// MagnetAttract on each coin and orb within fMagnetRadius of the player; on such a pickup, while enabled, it pulls the pickup to the
+// player, and RailriderObject counts the pickup as collected by the magnet.
 using System.Collections.Generic;
 using UnityEngine;
 
-// Stand-in for the game's missing MagnetAttract. On the magnet (the instance of RailriderCharacter.magnetCollider) it switches on a
-// MagnetAttract on each coin and orb within fMagnetRadius of the player; on such a pickup, while enabled, it pulls the pickup to the
-// player, and RailriderObject counts the pickup as collected by the magnet.
 public class MagnetAttract : MonoBehaviour {
 	public float pullSpeed = 10.0f;
 	private RailriderObject pickup;

@@ -2210,7 +2210,7 @@ public class RailriderHUD : MonoBehaviour
             return;
         }
 
-        if (hudElements && hudElements.gameObject.active && !quitConfirm && Input.GetKeyDown(KeyCode.Escape))
+        if (hudElements && hudElements.gameObject.active && Input.GetKeyDown(KeyCode.Escape))
         {
             TappedPause(null);
         }

@@ -1,7 +1,7 @@
+// The game's UnlockManager (missing from the decompile): the table of every shop unlock (upgrades, charges, suits, real-money packs), indexed by UNLOCKS.
 using System.Collections.Generic;
 using UnityEngine;
 
-// Stand-in for the game's missing UnlockManager: the table of every shop unlock (upgrades, charges, suits, real-money packs), indexed by UNLOCKS.
 public class UnlockManager {
 	public UnlockItem[] unlocks = new UnlockItem[(int)UNLOCKS.Count];
 	public Dictionary<UNLOCKS, SUIT_ABILITY> suitAbilities = new Dictionary<UNLOCKS, SUIT_ABILITY>();

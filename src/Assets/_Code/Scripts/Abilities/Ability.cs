@@ -1,6 +1,6 @@
+// The game's Ability (missing from the decompile): base of the Ability_* classes, a stock of charges (amount of maxAmount) of which one may regenerate (regen 0-100).
 using UnityEngine;
 
-// Stand-in for the game's missing Ability: base of the Ability_* classes, a stock of charges (amount of maxAmount) of which one may regenerate (regen 0-100).
 public class Ability {
 	public AbilityManager manager;
 	public AbilityType type = AbilityType.Invalid;

@@ -1,7 +1,7 @@
+// The game's AbilityManager (missing from the decompile): owns the player's abilities and sizes them from the unlock stages.
 using System.Collections.Generic;
 using UnityEngine;
 
-// Stand-in for the game's missing AbilityManager: owns the player's abilities and sizes them from the unlock stages.
 public class AbilityManager {
 	// Armor stays null until Armor_Ability is bought.
 	public Dictionary<AbilityType, Ability> abilities = new Dictionary<AbilityType, Ability>();
