@@ -1,4 +1,4 @@
-// The start: what look shows of the fight that has no label: the HUD's health and armor bars, the armed weapon, the robot boss, the cosmic fuse, the letterbox.
+// The start: what look shows of the run that has no label: the HUD's health and armor bars, the armed weapon, the robot boss, the cosmic fuse, the letterbox, the stage's building slices, the shop's suit model.
 using System.Collections.Generic;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -54,6 +54,16 @@ public static partial class Scenes
 			parts.Add("cosmic fuse " + ch.cosmicFuse.currentState);
 		if (rr && rr.hudComp && rr.hudComp.letterboxHelper && rr.hudComp.letterboxHelper.currentState == HUDLetterboxState.On)
 			parts.Add("letterbox");
+		FallingGuide_Circle fg = rr ? rr.fallingGuide as FallingGuide_Circle : null;
+		if (fg && fg.activeStage is Stage_Prefab sp && sp._instances != null)
+		{
+			List<string> at = new List<string>();
+			foreach (GameObject b in sp._instances)
+				at.Add(Mathf.RoundToInt((b.transform.position - fg.tracker.transform.position).magnitude).ToString());
+			parts.Add("stage " + sp.stageName + " slices " + string.Join(" ", at) + " m");
+		}
+		if (rr && rr.isInShop && rr.inGameShop && rr.inGameShop.shopModel)
+			parts.Add("shop model " + rr.inGameShop.shopModel.renderer.material.name);
 		if (parts.Count > 0)
 			System.Console.WriteLine("run: " + string.Join(", ", parts));
 	}

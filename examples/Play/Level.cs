@@ -19,7 +19,7 @@ public static partial class Scenes
 		GameObject anim = Go("AnimRef", bossRef.transform, typeof(RailriderBase));
 		Anim(anim, "robot_boss_intro", "robot_boss_outro");
 		bossRef.active = false;
-		Sequence_RobotBoss bossSeq = Get<Sequence_RobotBoss>(new GameObject("RobotBossSequence"));
+		Sequence_RobotBoss bossSeq = Get<Sequence_RobotBoss>(new GameObject("Sequence_RobotBoss"));
 		bossSeq.isBoss = true;
 		bossSeq.mainObjectType = ObjectType.FloatObstacle;
 		bossSeq.robotBossPrefab = Boss();
@@ -35,6 +35,11 @@ public static partial class Scenes
 			s.length = stageLengths[i];
 			s.interpBegin = at;
 			s.interpEnd = at += s.length;
+			// Its building slices, as the Inspector sets them: blank placeholder prefabs, three 100 m slices leapfrogging ahead of the player.
+			s.prefabs = new[] { Prefab(stageNames[i] + "Building") };
+			s.numInstances = 3;
+			s.sliceLength = 100f;
+			s.despawnLead = 50f;
 			if (stageNames[i] == "City" || stageNames[i] == "Cave")
 			{
 				s.objectManager = Get<ObjectManager>(Go("ObjectManager", s.transform));
@@ -87,6 +92,11 @@ public static partial class Scenes
 		Fill(ss, 1);
 		ss.audioEnvController.audioType = AudioType.Env;
 		ss.audioEnvController.audio.clip = ss.audioMusicController.audio.clip = new AudioClip { length = 3600f };
+
+		// The shop's set-piece: the suit models ChangeMaterial re-skins, each under its own holder for the attachments.
+		InGameShop inGameShop = Get<InGameShop>(new GameObject("InGameShop"));
+		inGameShop.regularModel = MenuModel("shopRegularModel", Go("Regular", inGameShop.transform).transform);
+		inGameShop.heavyModel = MenuModel("shopHeavyModel", Go("Heavy", inGameShop.transform).transform);
 
 		ReadyScreen_Background bg = Get<ReadyScreen_Background>(new GameObject("ReadyScreen_Background"));
 		Fill(bg);

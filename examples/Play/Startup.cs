@@ -173,6 +173,7 @@ public static partial class Scenes
 		s.leftControlButton = Toggle("leftControlButton", t);
 		s.rightControlButton = Toggle("rightControlButton", t);
 		s.leftControlButton.radioButtonRoot = s.rightControlButton.radioButtonRoot = t;
+		s.leftControlButton.isChecked = false;
 		// The Viper Room button is hidden (no collider, no widgets) until the camera shows it.
 		s.viperRoomButton = Button("viperRoomButton", t);
 		s.viperRoomButton.collider.enabled = false;
@@ -298,6 +299,9 @@ public static partial class Scenes
 		Label("Label", gs.loadingScreenPanel.transform, "Loading");
 		gs.startupMusic = Child<AudioSettingsController>("StartupMusic", gs.transform);
 		gs.startupMusic.audioType = AudioType.Music;
+		gs.startupMusic.playOnAwake = true;
+		gs.startupMusic.audio.clip = new AudioClip { length = 3600f };
+		gs.startupMusic.gameObject.active = false;
 		string[] names = { "Studio", "Title", "Comic1", "Comic2" };
 		gs.displayOrder = new GameStartPanel[names.Length];
 		for (int i = 0; i < names.Length; i++)

@@ -40,13 +40,14 @@ public class UIButtonMessage : MonoBehaviour {
 	}
 }
 
-// A click toggles isChecked; each change sends functionName with the new state to eventReceiver (its own object when null).
+// In its first frame it sends its state (after every Start of that frame, so its receiver is ready); a click toggles isChecked; each change sends functionName with the new state to eventReceiver (its own object when null).
 // Checkboxes sharing a radioButtonRoot are a radio group: checking one unchecks the others; a click on the checked one does nothing.
 public class UICheckbox : MonoBehaviour {
 	public GameObject eventReceiver;
 	public string functionName = "OnActivate";
 	public Transform radioButtonRoot;
 	[SerializeField] bool mChecked = true;
+	bool mSent;
 
 	public bool isChecked {
 		get { return mChecked; }
@@ -56,9 +57,19 @@ public class UICheckbox : MonoBehaviour {
 			if (value && radioButtonRoot != null)
 				foreach (UICheckbox c in radioButtonRoot.GetComponentsInChildren<UICheckbox>(true))
 					if (c != this && c.radioButtonRoot == radioButtonRoot) c.isChecked = false;
-			if (!string.IsNullOrEmpty(functionName))
-				(eventReceiver != null ? eventReceiver : gameObject).SendMessage(functionName, value, SendMessageOptions.DontRequireReceiver);
+			Send(value);
 		}
+	}
+
+	void Send(bool state) {
+		if (!string.IsNullOrEmpty(functionName))
+			(eventReceiver != null ? eventReceiver : gameObject).SendMessage(functionName, state, SendMessageOptions.DontRequireReceiver);
+	}
+
+	void Update() {
+		if (mSent) return;
+		mSent = true;
+		Send(mChecked);
 	}
 
 	void OnClick() { if (radioButtonRoot == null || !mChecked) isChecked = !isChecked; }

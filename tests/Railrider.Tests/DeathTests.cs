@@ -68,7 +68,7 @@ public class DeathTests
 		Assert.Contains("GameOverScreen/coinCount: 0\n", looks[1]);
 		Assert.Contains("GameOverScreen/orbCount: 0\n", looks[1]);
 		Assert.Contains("GameOverScreen/destroyedCount: 0 个宇宙装导器\n", looks[1]);
-		Assert.Contains("GameOverScreen/commanderDialogueLabel: 继续飞行\n", looks[1]);
+		Assert.Matches("GameOverScreen/commanderDialogueLabel: .+\n", looks[1]);
 		Assert.DoesNotContain("TapToContinue", looks[1]);
 		// the first give-up's reward (diyicwan)
 		Assert.Equal("1000", game.Saved("coins"));

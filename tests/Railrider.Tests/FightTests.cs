@@ -27,7 +27,7 @@ public class FightTests
 	// The run line of each look ("" when there is none), in order.
 	static string[] Runs(string screen)
 	{
-		return screen.Split("--").Select(l => l.Split('\n').FirstOrDefault(s => s.StartsWith("run: ")) ?? "").ToArray();
+		return screen.Split("\n--\n").Select(l => l.Split('\n').FirstOrDefault(s => s.StartsWith("run: ")) ?? "").ToArray();
 	}
 
 	// The first look from index from on whose run line holds part, or -1.
@@ -88,7 +88,7 @@ public class FightTests
 	public void EmpStunsThePlayerAndGatorBotsFire()
 	{
 		using Game game = With("Health_Ability=1", "Armor_Ability Stage=5");
-		string screen = game.Play(Run + Charge + "move 380 320; " + Looks(25));
+		string screen = game.Play(Run + Charge + "move 480 220; " + Looks(25));
 		Assert.Contains("stunned", screen);
 		Assert.Contains("HUD/hudMissionObjectiveLabel: ERROR ---EMP DETECTED---", screen);
 		Assert.Contains("enemy fire", screen);

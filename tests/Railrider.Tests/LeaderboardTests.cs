@@ -95,9 +95,9 @@ public class LeaderboardTests
 	[Fact]
 	public void NearingAFriendsDistancePutsUpTheirMarker()
 	{
-		using Game game = WithPlayers("TotalDistance G:alice Alice 650");
+		using Game game = WithPlayers("TotalDistance G:alice Alice 800");
 		File.WriteAllText(game.Prefs, "i\tpowerOrbs\t1000\n");
 		string screen = game.Play(KeepContinuing(300));
-		Assert.Matches("Graphic_FriendDistance_Today\\(Clone\\)/label: #1 Alice 650", screen);
+		Assert.Matches("Graphic_FriendDistance_Today\\(Clone\\)/label: #1 Alice 800", screen);
 	}
 }

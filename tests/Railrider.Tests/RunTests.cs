@@ -78,6 +78,16 @@ public class RunTests
 		Assert.True(meters > 0);
 		Assert.True(Number(looks[1], "HUD/hudMeterCount") > meters + 30);
 		Assert.True(Number(looks[1], "HUD/hudPointCount") > Number(looks[0], "HUD/hudPointCount"));
+		// the stage's first building slice, nearest at the start, is passed and streamed ahead of the others
+		int[] before = Slices(looks[0]), after = Slices(looks[1]);
+		Assert.True(before[0] < before[2] && after[0] > after[2]);
+	}
+
+	static int[] Slices(string look)
+	{
+		Match m = Regex.Match(look, "stage Clouds slices (\\d+) (\\d+) (\\d+) m");
+		Assert.True(m.Success);
+		return new[] { int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value), int.Parse(m.Groups[3].Value) };
 	}
 
 	[Fact]

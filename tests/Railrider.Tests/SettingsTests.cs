@@ -32,16 +32,22 @@ public class SettingsTests
 		Assert.Equal("0", game.Saved("scoreNotificationEnabled"));
 	}
 
-	// Opening settings loads the saved values into the sliders and checkboxes, which send them back.
+	// Opening settings loads the saved values into the sliders and checkboxes, which send them back; a new player's controls are on the right.
 	[Fact]
 	public void SettingsComeBackAfterARestart()
 	{
 		using Game game = new Game();
-		game.Play("wait 40; tap settingsButton; wait 1; hold 480 100; tap musicVolumeSlider; release; tap leftControlButton; tap sfxMute");
-		game.Play("wait 40; tap settingsButton; wait 1");
+		string first = game.Play("wait 40; tap settingsButton; wait 1; look; hold 480 100; tap musicVolumeSlider; release; tap leftControlButton; tap sfxMute");
+		Assert.Contains(Settings + "leftControlButton/Label: off", first);
+		Assert.Contains(Settings + "rightControlButton/Label: on", first);
+		string[] again = game.Play("wait 40; tap settingsButton; wait 1; look; tap rightControlButton; look").Split("--\n");
+		Assert.Contains(Settings + "leftControlButton/Label: on", again[0]);
+		Assert.Contains(Settings + "rightControlButton/Label: off", again[0]);
+		Assert.Contains(Settings + "leftControlButton/Label: off", again[1]);
+		Assert.Contains(Settings + "rightControlButton/Label: on", again[1]);
 		Assert.Equal("50", game.Saved("musicVolume"));
 		Assert.Equal("1", game.Saved("sfxMute"));
-		Assert.Equal("1", game.Saved("leftRightControls"));
+		Assert.Equal("0", game.Saved("leftRightControls"));
 	}
 
 }

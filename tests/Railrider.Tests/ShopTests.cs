@@ -71,15 +71,19 @@ public class ShopTests
 		Assert.Contains("gui label: Armor Repair\ngui label: Fills the bonus bar\ngui label: 2,000\ngui label: Bonus Bar Refill\n", screen);
 	}
 
+	// The level's shop model wears the suit chosen in the shop.
 	[Fact]
 	public void ReadyScreenUpgradesOpensTheShopAndBackReturns()
 	{
-		using Game game = new Game();
-		string[] screens = game.Play(Menu + "tap PlayButton; wait 5; tap openUpgrades; wait 1; look; " + Back + "look").Split("--\n");
+		using Game game = new Game("i coins 3000;i powerOrbs 600");
+		string[] screens = game.Play(Menu + "tap PlayButton; wait 5; tap openUpgrades; wait 1; look; " + SuitsTab + Buy(suitRows[1]) + "look; " + Back + "look").Split("--\n");
 		Assert.Contains("gui box: 升级", screens[0]);
 		Assert.DoesNotContain("ReadyScreen/goButton", screens[0]);
-		Assert.Contains("ReadyScreen/goButton", screens[1]);
-		Assert.DoesNotContain("gui box: 升级", screens[1]);
+		Assert.Contains("shop model altMaterial0", screens[0]);
+		Assert.Contains("shop model altMaterial1", screens[1]);
+		Assert.Contains("ReadyScreen/goButton", screens[2]);
+		Assert.DoesNotContain("gui box: 升级", screens[2]);
+		Assert.DoesNotContain("shop model", screens[2]);
 	}
 
 	[Fact]
