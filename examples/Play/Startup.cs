@@ -300,6 +300,7 @@ public static partial class Scenes
 		gs.startupMusic = Child<AudioSettingsController>("StartupMusic", gs.transform);
 		gs.startupMusic.audioType = AudioType.Music;
 		gs.startupMusic.playOnAwake = true;
+		gs.startupMusic.playOnUnmute = true;
 		gs.startupMusic.audio.clip = new AudioClip { length = 3600f };
 		gs.startupMusic.gameObject.active = false;
 		string[] names = { "Studio", "Title", "Comic1", "Comic2" };

@@ -14,6 +14,7 @@ public class StartupTests
 		using Game game = new Game();
 		string screen = game.Play("wait 5; look; wait 30; look");
 		Assert.Contains("UI Root (2D)/Camera/Title", screen);
+		Assert.Contains("music StartupMusic volume 0.85", screen);
 		Assert.Contains("level: menu_scene", screen);
 		Assert.Contains("MainMenu/PlayButton", screen);
 		Assert.Equal("1", game.Saved("hasWatchedCutscene"));
