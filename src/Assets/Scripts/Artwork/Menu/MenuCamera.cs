@@ -138,10 +138,18 @@ public class MenuCamera : MonoBehaviour
             if (curMatIndex == 7)
             {
                 mainMenuModel.transform.parent.gameObject.DeactivateRecursively();
+                if (mainMenuHeavyModel != null)
+                {
+                    mainMenuHeavyModel.transform.gameObject.ActivateRecursively();
+                }
             }
-            else if (mainMenuHeavyModel != null)
+            else
             {
-                mainMenuHeavyModel.transform.gameObject.DeactivateRecursively();
+                if (mainMenuHeavyModel != null)
+                {
+                    mainMenuHeavyModel.transform.gameObject.DeactivateRecursively();
+                }
+                mainMenuModel.transform.parent.gameObject.ActivateRecursively();
             }
         }
 
@@ -172,10 +180,18 @@ public class MenuCamera : MonoBehaviour
             if (curMatIndex == 7)
             {
                 optionsModel.transform.parent.gameObject.DeactivateRecursively();
+                if (optionsHeavyModel != null)
+                {
+                    optionsHeavyModel.transform.parent.gameObject.ActivateRecursively();
+                }
             }
-            else if (optionsHeavyModel != null)
+            else
             {
-                optionsHeavyModel.transform.parent.gameObject.DeactivateRecursively();
+                if (optionsHeavyModel != null)
+                {
+                    optionsHeavyModel.transform.parent.gameObject.DeactivateRecursively();
+                }
+                optionsModel.transform.parent.gameObject.ActivateRecursively();
             }
         }
 
@@ -185,10 +201,18 @@ public class MenuCamera : MonoBehaviour
             if (curMatIndex == 7)
             {                
                 missionModel.transform.parent.gameObject.DeactivateRecursively();
+                if (missionHeavyModel != null)
+                {
+                    missionHeavyModel.transform.parent.gameObject.ActivateRecursively();
+                }
             }
-            else if (missionHeavyModel != null)
+            else
             {
-                missionHeavyModel.transform.parent.gameObject.DeactivateRecursively();
+                if (missionHeavyModel != null)
+                {
+                    missionHeavyModel.transform.parent.gameObject.DeactivateRecursively();
+                }
+                missionModel.transform.parent.gameObject.ActivateRecursively();
             }
         }
     }
