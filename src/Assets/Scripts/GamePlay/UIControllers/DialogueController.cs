@@ -99,7 +99,7 @@ public class DialogueController : MonoBehaviour {
             }
             else
             {
-                lerpValue += boxScrollSpeed * Time.deltaTime;
+                lerpValue = Mathf.Min(1.0f, lerpValue + boxScrollSpeed * Time.deltaTime);
             }
             float yPos = Mathf.Lerp(dialogueBoxMinYPosition, dialogueBoxMaxYPosition, lerpValue);
 
