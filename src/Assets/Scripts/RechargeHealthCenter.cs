@@ -29,10 +29,10 @@ public class RechargeHealthCenter : MonoBehaviour {
 		if (rechargeCount == 0) {
 			NGUITools.SetActive(centerFill.gameObject, true) ;
 		} else {
-			if (rechargeCount < leftFill.Length) {
+			if (rechargeCount <= leftFill.Length) {
 				NGUITools.SetActive(leftFill[rechargeCount-1].gameObject, true) ;
 			}
-			if (rechargeCount < rightFill.Length) {
+			if (rechargeCount <= rightFill.Length) {
 				NGUITools.SetActive(rightFill[rechargeCount-1].gameObject, true) ;
 			}
 		}
