@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 public class Sequence_Credits : Sequence_OneType {
     public UISprite faderSprite;
@@ -166,7 +167,7 @@ public class Sequence_Credits : Sequence_OneType {
                 CreditElement ce = new CreditElement();
 
                 // Major requirement
-                ce.spawnGap = float.Parse(xmlTextReader.GetAttribute("spawnGap"));
+                ce.spawnGap = float.Parse(xmlTextReader.GetAttribute("spawnGap"), CultureInfo.InvariantCulture);
 
                 // Optional
                 ce.headerText = xmlTextReader.GetAttribute("headerText");
@@ -184,12 +185,12 @@ public class Sequence_Credits : Sequence_OneType {
                     ce.categoryText = ce.categoryText.Replace("%version%", railrider.bundleVersion);
                 string att = xmlTextReader.GetAttribute("timeScale");
                 if(string.IsNullOrEmpty(att) == false) {
-                    if(!float.TryParse(att, out ce.timeScale))
+                    if(!float.TryParse(att, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out ce.timeScale))
                         ce.timeScale = 0.5f;
                 }
                 att = xmlTextReader.GetAttribute("offsetY");
                 if(string.IsNullOrEmpty(att) == false) {
-                    if(!float.TryParse(att, out ce.offsetY))
+                    if(!float.TryParse(att, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out ce.offsetY))
                         ce.offsetY = 0.0f;
                 }
 
