@@ -57,7 +57,7 @@ public class FightTests
 	public void TheSuitsCapacityGoesBeforeArmorAndArmorBeforeHealth(int suit, string unlock, string suitHit)
 	{
 		using Game game = With("Health_Ability=1", "Armor_Ability Stage=1", "materialIndex=" + suit, unlock + " Stage=2");
-		string[] runs = Runs(game.Play(Run + Charge + Looks(20)));
+		string[] runs = Runs(game.Play(Run + Charge + Looks(25)));
 		int suitUsed = First(runs, suitHit), armorLeft = First(runs, "run: health 1, armor 1", suitUsed);
 		int armorUsed = First(runs, "run: health 1, armor 0", armorLeft);
 		Assert.True(suitUsed >= 0 && armorLeft > suitUsed && armorUsed > armorLeft);
@@ -98,7 +98,7 @@ public class FightTests
 	public void TheWeaponButtonArmsMissilesThatShootWhatLiesAhead()
 	{
 		using Game game = With("Shoot_Missile=1", "Health_Ability=1", "Armor_Ability Stage=5");
-		string screen = game.Play(Run + Charge + "wait 2; tap hudWeaponButton; " + Looks(12));
+		string screen = game.Play(Run + Charge + "wait 5; tap hudWeaponButton; " + Looks(12));
 		Assert.Contains("HUD/hudMaxMultiplier: Missiles Activated", screen);
 		Assert.Contains("weapon Missile", screen);
 		Assert.Matches("shot [1-9]", screen);

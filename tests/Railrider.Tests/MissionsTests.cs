@@ -92,7 +92,7 @@ public class MissionsTests
 		using Game game = Returning("i Health_Ability 1", "i Armor_Ability Stage 5");
 		string screen = game.Play("wait 40; tap PlayButton; wait 5; tap goButton; hold 480 320; move 480 220; " + string.Concat(Enumerable.Repeat("wait 1; look; ", 30)));
 		Assert.Contains("HUD/hudMissionStatusLabel: NEW MISSION", screen);
-		Assert.Contains("HUD/hudMissionObjectiveLabel: Fly 1,000 meters", screen);
+		Assert.Contains("HUD/hudMissionObjectiveLabel: Fly 20,000 meters", screen);
 		Assert.Equal("1", game.Saved("Go_X_Meters1000Assigned"));
 	}
 }

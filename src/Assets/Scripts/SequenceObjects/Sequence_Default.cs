@@ -240,7 +240,7 @@ public class Sequence_Default : Sequence {
                 shouldDoPartner = true;
                 break;
             case ObjectType.FloatObstacle:
-                if(!railrider.input.isCharged || UnityEngine.Random.Range(0f, 100f) <= 50f || (_forceAttackOnTick > 0 && spawnTick <= _forceAttackOnTick)) {
+                if(!railrider.input.isCharged || UnityEngine.Random.Range(0f, 100f) <= 50f || (_forceAttackOnTick > 0 && spawnTick >= _forceAttackOnTick)) {
                     _forceAttackOnTick = spawnTick + UnityEngine.Random.Range(3, 7);
                     _shouldAttackPlayer = true;
                 }
