@@ -150,7 +150,10 @@ public class ObjectTemplate : RailriderBase {
       ) {
         break;
       }
-      if (null != firstSpawnedObjectTemplate) {
+      if (
+        null != firstSpawnedObjectTemplate &&
+        objectTemplateSpotComponent.templateSpotIndex < firstSpawnedObjectTemplate.spots.Length
+      ) {
         this.spots[objectTemplateSpotComponent.templateSpotIndex].spawned =
             firstSpawnedObjectTemplate.spots[objectTemplateSpotComponent.templateSpotIndex].spawned;
       } else {
