@@ -185,7 +185,8 @@ public class FallingGuide_Spline : FallingGuide {
 	public override void Start() {
 		base.Start();
 		
-		_prevInterp = _tracker.interp;
+		if( (bool)_tracker )
+			_prevInterp = _tracker.interp;
 
 	}
 
