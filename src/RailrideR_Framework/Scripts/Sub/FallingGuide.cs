@@ -25,7 +25,7 @@ public class FallingGuide : RailriderBase {
 				_stageNameIndices = new Dictionary<string,int>();
 				int len = stages.Length;
 				for (int i = 0; i < len; i++) {
-					if (!string.IsNullOrEmpty(stages[i].stageName)) {	
+					if (null != stages[i] && !string.IsNullOrEmpty(stages[i].stageName)) {	
 						string key = stages[i].stageName.ToLower();
 						if (!_stageNameIndices.ContainsKey(key)) {
 							_stageNameIndices[key] = i;
