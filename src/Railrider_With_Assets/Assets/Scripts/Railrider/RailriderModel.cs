@@ -161,7 +161,7 @@ public class RailriderModel : RailriderBase {
 		
 		animComp = _modelTransform.animation;
 		/* Probably not going to have to go this deep but whatever... */
-		foreach(Transform childTransform in _modelTransform)  {
+		if(null == animComp) foreach(Transform childTransform in _modelTransform)  {
 			animComp = childTransform.animation;
 			if(animComp) { break; } /* Got one */
 			foreach(Transform grandchildTransform in childTransform) {
