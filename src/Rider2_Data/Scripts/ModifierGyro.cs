@@ -37,8 +37,8 @@ public class Modifier_Gyro : Modifier
 		var tang = this.fg.GetSplineTangent(t).normalized*currentSize;
 		Debug.DrawRay(rr.modComp.transform.position, tang, Color.green);
 
-		var yaw = (float)(t/gyroSpeed.x);
-		var pitch = (float)(t/gyroSpeed.y);
+		var yaw = (float)(t*gyroSpeed.x);
+		var pitch = (float)(t*gyroSpeed.y);
 		tang = Quaternion.Euler(yaw, pitch, 0f) * tang;
 		Debug.DrawRay(rr.modComp.transform.position, tang, Color.red);
 
