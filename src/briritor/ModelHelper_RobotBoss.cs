@@ -231,12 +231,12 @@ public class ModelHelper_RobotBoss : ModelHelper
 				{
 					foreach (AnimationState state in _armAnims[i])
 					{
-						if (string.Compare(state.name, "robot_boss_arm_death", true) != 0)
+						if (string.Compare(state.name, "robot_boss_arm_death", true) == 0)
 							state.layer = 3;
-						else if (string.Compare(state.name, "robot_boss_arm_punch", true) != 0 ||
-								 string.Compare(state.name, "robot_boss_arm_swing", true) != 0)
+						else if (string.Compare(state.name, "robot_boss_arm_punch", true) == 0 ||
+								 string.Compare(state.name, "robot_boss_arm_swing", true) == 0)
 							state.layer = 2;
-						else if (string.Compare(state.name, "robot_boss_arm_idle_special", true) != 0)
+						else if (string.Compare(state.name, "robot_boss_arm_idle_special", true) == 0)
 							state.layer = 1;
 						else
 							state.layer = 0;
