@@ -1157,6 +1157,10 @@ public class RailriderCamera : RailriderBase {
 		{
 			timespan = 2;
 		}
+		else
+		{
+			timespan = 0;
+		}
 		
 		if(timespan >= 2)
 		{
@@ -2459,6 +2463,8 @@ public class RailriderCamera : RailriderBase {
 	
 	public void meiriqiandaogetbutton(GameObject sender)
 	{
+		FastPlayerPrefs.SetBool("qiandaojiange" , true);
+		
 		if(FastPlayerPrefs.GetInt("qiandaotians", daycount) >= 0)
 		{
 			daycount = FastPlayerPrefs.GetInt("qiandaotians", daycount);

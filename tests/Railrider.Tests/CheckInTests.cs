@@ -65,8 +65,9 @@ public class CheckInTests
 	{
 		using Game game = new Game();
 		Seed(game, Before(3, 3));
-		game.Play("wait 40; tap jionbutton; wait 1; tap getButton; wait 1");
-		// Day 1's reward, not day 4's.
+		game.Play("wait 40; tap jionbutton; wait 1; tap getButton; wait 1; tap Meiriqiandao/backButton; wait 1");
+		// Day 1's reward, not day 4's, and day 1 kept.
 		Assert.Equal("500", game.Saved("coins"));
+		Assert.Equal("1", game.Saved("qiandaotians"));
 	}
 }
