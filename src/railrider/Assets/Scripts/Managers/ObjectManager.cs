@@ -298,7 +298,8 @@ public class ObjectManager : RailriderBase
                 return -1;
             }
 
-            return objectTypePools.Length + subObjectManager.GetIndexFromType(objectType);
+            int subIdx = subObjectManager.GetIndexFromType(objectType);
+            return subIdx < 0 ? -1 : objectTypePools.Length + subIdx;
         }
 
         return ObjectTypeIndexTable[objectType];
