@@ -567,7 +567,7 @@ public class RailriderInput : RailriderBase
 				touchPos = touchOrigin + (touchPos - touchOrigin).normalized * r.camComp.stickRadius;
 			}
 			
-			touchOffset = (touchPos - touchOrigin) / r.camComp.stickRadius * (isCharged ? (r.charComp.stunned ? -1f : 1f) : powerUpTimer + 0.01f / powerUpTime);
+			touchOffset = (touchPos - touchOrigin) / r.camComp.stickRadius * (isCharged ? (r.charComp.stunned ? -1f : 1f) : (powerUpTimer + 0.01f) / powerUpTime);
 		}
 		else
 		{
