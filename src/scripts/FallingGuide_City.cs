@@ -48,7 +48,7 @@ public class FallingGuide_City : FallingGuide {
 		_points[1] = new SegmentPoint();
 		_points[0].position = tracker.position;
 		_points[0].heading = _heading;
-		_points[1].position = Quaternion.AngleAxis(initialAngle, new Vector3(1.0f, 0.0f, 0.0f)) * new Vector3(0.0f, 0.0f, segmentLength);
+		_points[1].position = _points[0].position + Quaternion.AngleAxis(initialAngle, new Vector3(1.0f, 0.0f, 0.0f)) * new Vector3(0.0f, 0.0f, segmentLength);
 		for (int i = 2; i < _numPoints; i++) {
 			_points[i] = new SegmentPoint();
 			_points[i].position = GetNext(_points[i - 1].position);
