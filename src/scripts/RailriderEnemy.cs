@@ -234,7 +234,7 @@ public class Enemy : RailriderBase
         if( null != projectile && !projectile.wasFired )
         {
             nextFireTime = timer + 2.5f;
-            projectile.Fire( transform, GetSplineOffsetForWorldPos(  projectileOrigin.position ), 
+            projectile.Fire( transform, GetSplineOffsetForWorldPos(  null != projectileOrigin ? projectileOrigin.position : transform.position ), 
                              effectTransformer, 
                              isHoming, 
                              null, // overrideHomingTarget
